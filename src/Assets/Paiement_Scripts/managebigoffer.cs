@@ -1,0 +1,28 @@
+using UnityEngine;
+
+public class managebigoffer : MonoBehaviour {
+
+    public GameObject objme;
+
+	void Update () {
+        if (PlayerPrefs.HasKey("101profitness"))
+        {
+            nono();
+        }
+	}
+
+    public void nono()
+    {
+        Destroy(objme);
+    }
+
+    public void gobuy()
+    {
+        GameObject.Find("Purchaser").GetComponent<Purchaser>().BuySubscription(4);
+    }
+
+    public void clickterms()
+    {
+        GameObject.Find("menumanager").GetComponent<menumanager>().showterms();
+    }
+}
