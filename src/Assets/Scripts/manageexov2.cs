@@ -202,7 +202,7 @@ public class manageexov2 : MonoBehaviour {
 		if (isbackupedup)
 		{
 			for (i=0;i<objexos.Length;i++) {
-				if (PlayerPrefs.HasKey("obrolixsavetimeid"+i))
+				if (PlayerPrefs.HasKey("101fitnesssavetimeid"+i))
 				{
 					lastfound = i;
 				}
@@ -257,7 +257,7 @@ public class manageexov2 : MonoBehaviour {
 			else {
 				timestart = Time.time;
 			}
-			PlayerPrefs.SetInt("obrolixsavetimeid0",1);
+			PlayerPrefs.SetInt("101fitnesssavetimeid0",1);
 			PlayerPrefs.Save();
 		}
 
@@ -465,7 +465,7 @@ public class manageexov2 : MonoBehaviour {
 //---------------------------------- TRACKER
 	IEnumerator trackerstart(int val)
 	{
-		string tempidp = PlayerPrefs.GetInt("obrolixidplayer").ToString();
+		string tempidp = PlayerPrefs.GetInt("101fitnessidplayer").ToString();
 		string url = "https://tracker.example/sessions/startsession.php?idp=" + tempidp + "&ids=" + val;
 		WWW www = new WWW(url);
 		yield return www;
@@ -513,9 +513,9 @@ public class manageexov2 : MonoBehaviour {
 		PlayerPrefs.DeleteKey("obrolixbackupsessiontime");
 		PlayerPrefs.DeleteKey("obrolixbackuptrackersession");
 		for (i=0;i<100;i++) {
-			PlayerPrefs.DeleteKey("obrolixsavetimeid"+i);
+			PlayerPrefs.DeleteKey("101fitnesssavetimeid"+i);
 		}
-		PlayerPrefs.DeleteKey("obrolixsavetimeid0");
+		PlayerPrefs.DeleteKey("101fitnesssavetimeid0");
 	}
 //------------------------------------- MUSIC
 	public void nextmusic(bool ischange)

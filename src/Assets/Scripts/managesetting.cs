@@ -61,7 +61,7 @@ public class managesetting : MonoBehaviour {
 		tmpcalorie.text=getcalorietarget()+" kcal";
 		int t=(int)PlayerPrefs.GetFloat("101fitnessweight");
 		tmpcurrentweight.text=t.ToString() +" kg";
-		int p=PlayerPrefs.GetInt("101fitness_points");
+		int p=PlayerPrefs.GetInt("101fitnesspoints");
 		int lev=GameObject.Find("menumanager").GetComponent<menumanager>().getlevel(p);
 		LocalizedString str=("settings/Level"+lev.ToString());
 		tmpcurlevel.text=str;

@@ -13,7 +13,7 @@ public class highlightcurrentlevel : MonoBehaviour {
 	
     void Start()
     {
-        int totalpoints = PlayerPrefs.GetInt("101fitness_points");
+        int totalpoints = PlayerPrefs.GetInt("101fitnesspoints");
 
         int level = GameObject.Find("menumanager").GetComponent<menumanager>().getlevel(totalpoints);
 

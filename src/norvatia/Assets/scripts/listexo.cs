@@ -2440,21 +2440,6 @@ public class listexo : MonoBehaviour {
 		listsessionsold [i++].liststrech = "84,85,87,95,96";
 		listsessionsold [i++].liststrech = "84,85,87,95,96";
 		listsessionsold [i++].liststrech = "84,85,87,95,96";
-		listsessionsold [i++].liststrech = "84,85,87,95,96";
-		listsessionsold [i++].liststrech = "84,85,87,95,96";
-		listsessionsold [i++].liststrech = "84,85,87,95,96";
-		listsessionsold [i++].liststrech = "84,85,87,95,96";
-		listsessionsold [i++].liststrech = "84,85,87,95,96";
-		listsessionsold [i++].liststrech = "84,85,87,95,96";
-		listsessionsold [i++].liststrech = "84,85,87,95,96";
-		listsessionsold [i++].liststrech = "84,85,87,95,96";
-		listsessionsold [i++].liststrech = "84,85,87,95,96";
-		listsessionsold [i++].liststrech = "84,85,87,95,96";
-		listsessionsold [i++].liststrech = "84,85,87,95,96";
-		listsessionsold [i++].liststrech = "84,85,87,95,96";
-		listsessionsold [i++].liststrech = "84,85,87,95,96";
-		listsessionsold [i++].liststrech = "84,85,87,95,96";
-		listsessionsold [i++].liststrech = "84,85,87,95,96";
 
 	}
 

@@ -211,6 +211,11 @@ public class manageexoentryv2 : MonoBehaviour
 
     public void preparenext(bool fast)
     {
+        if (fast)
+        {
+            GetComponent<Toggle>().isOn = true;
+            manager.objcarousel.GetComponent<AsPerSpec.CarouselToggler>().CenterOnToggled();
+        }
     }
 
 

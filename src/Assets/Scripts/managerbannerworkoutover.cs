@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class managerbannerworkoutover : MonoBehaviour {
+
+	public GameObject objmanage;
+
+	public void clickover()
+	{
+		objmanage.GetComponent<manageexov2>().gameover();
+	}
+}
