@@ -50,6 +50,20 @@ public static class scenes
         return go;
     }
 
+    // a static text of the screen
+    static GameObject label(string name, GameObject parent, string text, bool active = true)
+    {
+        var go = obj(name, parent, active);
+        go.AddComponent<TextMeshProUGUI>().text = text;
+        return go;
+    }
+
+    // the texts a script shows, placed under the screen that holds them
+    static void texts(MonoBehaviour script, GameObject parent, params string[] fields)
+    {
+        foreach (var f in fields) set(script, f, add<TextMeshProUGUI>(f, parent));
+    }
+
     static Sprite sprite(string name) { return Resources.Load<Sprite>(name); }
 
     static T[] many<T>(string name, GameObject parent, int n, bool active = true) where T : Component
@@ -152,9 +166,9 @@ public static class scenes
 
         var screen = obj("loginscreen", canvas).AddComponent<Facebook.Unity.Example.loginscreen>();
         screen.objpanel1 = register;
-        screen.objwait = obj("wait", canvas, false);
-        screen.objalreadyexist = obj("alreadyexist", canvas, false);
-        screen.objnofbaccount = obj("nofbaccount", canvas, false);
+        screen.objwait = label("wait", canvas, "Please wait", false);
+        screen.objalreadyexist = label("alreadyexist", canvas, "This email already has an account", false);
+        screen.objnofbaccount = label("nofbaccount", canvas, "No account for this Facebook login", false);
         screen.objprefab = prefab("debugline");
         screen.objprefab.AddComponent<TextMeshProUGUI>();
         screen.objparent = obj("debugger", canvas);
@@ -165,7 +179,7 @@ public static class scenes
         var panel = obj("panellogin", canvas, false);
         var log = panel.AddComponent<managelogin>();
         log.objme = panel;
-        log.objerror = obj("loginerror", panel, false);
+        log.objerror = label("loginerror", panel, "Wrong email or password", false);
         log.objcaroussel = obj("carousellogin", panel);
         log.objcaroussel.AddComponent<AsPerSpec.CarouselToggler>();
         log.tog1 = add<Toggle>("loginpage1", log.objcaroussel);
@@ -249,7 +263,11 @@ public static class scenes
         menu.objparent = obj("programlist", menu.objprogramlist);
         menu.objprefab = prefab("entryprogram", "listprogramentry");
         menu.objprefab.AddComponent<Image>();
-        menu.objprefab.AddComponent<managesessionprogramentry>().coltmpon = new Color(0.96f, 0.25f, 0.24f);
+        var day = menu.objprefab.AddComponent<managesessionprogramentry>();
+        day.coltmpon = new Color(0.96f, 0.25f, 0.24f);
+        day.objvalidate = label("objvalidate", menu.objprefab, "done");
+        day.objnext = label("objnext", menu.objprefab, "next");
+        day.objlock = label("objlock", menu.objprefab, "locked");
         return screen;
     }
 
@@ -265,6 +283,7 @@ public static class scenes
         nutri.imgrecipe = add<Image>("imgrecipe", nutri.objshowrecipe);
         nutri.imgrecipe.gameObject.AddComponent<resizeimage>().rectcontent = (RectTransform)nutri.objshowrecipe.transform;
         nutri.togsaved = add<Toggle>("togsaved", nutri.objshowrecipe);
+        texts(nutri, nutri.objshowrecipe, "tmptitlerecipe", "tmpdescrrecipe", "tmpminute", "tmpperson", "tmpingredient", "tmpstep");
         nutri.tmpcal = add<TextMeshProUGUI>("infobar", nutri.objshowrecipe);
         nutri.tmpcal.gameObject.AddComponent<resizebarinfonutrition>().rectcontent = (RectTransform)nutri.objshowrecipe.transform;
 
@@ -277,11 +296,13 @@ public static class scenes
         var day = days.objprefab.AddComponent<nutritionentryday>();
         day.sprbanner = new[] { sprite("banner0"), sprite("banner1"), sprite("banner2"), sprite("banner3") };
         day.colgreen = new Color(0.3f, 0.8f, 0.4f);
+        day.objblur = label("objblur", days.objprefab, "to do");
         days.objscreenday = obj("screenday", plan, false);
         days.imgsrecipe = many<Image>("imgrecipe", days.objscreenday, 4);
         days.imgsrecipe[0].gameObject.AddComponent<resizeimagehandw>().rectcontent = (RectTransform)days.objscreenday.transform;
         days.tmptitlerecipe = many<TextMeshProUGUI>("titlerecipe", days.objscreenday, 4);
         days.tog = add<Toggle>("togdaydone", days.objscreenday);
+        texts(days, days.objscreenday, "tmpdaynbr");
 
         var search = obj("screencalorie", screen).AddComponent<managesearchcalorie>();
         search.objparent = obj("calorielist", search.gameObject);
@@ -298,6 +319,8 @@ public static class scenes
         set.objme = screen;
         set.objmain = obj("settingsmain", screen);
         add<TextMeshProUGUI>("playername", set.objmain);
+        texts(set, set.objmain, "tmpcurrentweight", "tmpcurlevel", "tmpcurachievment", "tmpweighttarget", "tmpcalorie", "tmpcurfavorite");
+        set.objbtnpro = label("btnpro", set.objmain, "Go Pro");
         set.imgavatar = add<Image>("avatar", set.objmain);
         set.objpromohide = obj("promo", set.objmain);
         set.inputpromo = add<InputField>("InputFieldpromo", set.objpromohide);
@@ -401,9 +424,9 @@ public static class scenes
         exo.audio = audio;
         exo.musiclist = new[] { new AudioClip { name = "music0" }, new AudioClip { name = "music1" }, new AudioClip { name = "music2" } };
         exo.musicwarmup = new AudioClip { name = "musicwarmup" };
-        exo.objpause = obj("pause", p, false);
+        exo.objpause = label("pause", p, "Pause", false);
         exo.tmptimerpause = add<TextMeshProUGUI>("timerpause", exo.objpause);
-        exo.objquitsession = obj("quitsession", p, false);
+        exo.objquitsession = label("quitsession", p, "Quit the session?", false);
         exo.objpanelover = obj("panelover", p, false);
         var over = exo.objpanelover.AddComponent<managepopsessionover>();
         over.prefabunlock = prefab("Canvasunlock");
@@ -427,8 +450,8 @@ public static class scenes
         exo.m_srcVideo = add<MediaPlayerCtrl>("video", p);
         exo.objblock = obj("block", p, false);
         exo.tmpload = add<TextMeshProUGUI>("loading", exo.objblock);
-        exo.objwarmup = obj("warmup", p, false);
-        exo.objstretching = obj("stretching", p, false);
+        exo.objwarmup = label("warmup", p, "Warm-up", false);
+        exo.objstretching = label("stretching", p, "Stretching", false);
         return p;
     }
 
@@ -439,7 +462,7 @@ public static class scenes
         my.objme = p;
         my.objscrolsessions = obj("scrollsessions", p);
         my.objparent = obj("myworkoutlist", my.objscrolsessions);
-        my.objempty = obj("empty", my.objscrolsessions, false);
+        my.objempty = label("empty", my.objscrolsessions, "No workout yet", false);
         my.objscrollexos = obj("scrollexos", p, false);
         add<Button>("btndelete", my.objscrollexos);
         obj("bannermyworkout", my.objscrollexos);
@@ -453,7 +476,7 @@ public static class scenes
         my.objprefab.AddComponent<Image>();
         my.objprefab.AddComponent<manageentrymyprogram>().objme = my.objprefab;
         my.objprefabexo = prefab("entrycreateexo", "listcreateexo");
-        my.objprefabexo.AddComponent<managecreateentryexo>();
+        my.objprefabexo.AddComponent<managecreateentryexo>().tog = my.objprefabexo.AddComponent<Toggle>();
         return p;
     }
 
@@ -471,6 +494,7 @@ public static class scenes
         cal.inputmin = add<InputField>("InputFieldmin", cal.objreminder);
         cal.btnokremind = add<Button>("btnokremind", cal.objreminder);
         cal.tmpdateremind = add<TextMeshProUGUI>("dateremind", cal.objreminder);
+        cal.objbtnpro = label("btnpro", p, "Go Pro");
         cal.colnull = Color.white;
         cal.collcurrent = new Color(0.96f, 0.25f, 0.24f);
         cal.colbefore = new Color(0.3f, 0.8f, 0.4f);

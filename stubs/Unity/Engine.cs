@@ -338,7 +338,7 @@ namespace UnityEngine
         {
             string line = where + ": " + ex.GetType().Name + ": " + ex.Message;
             errors.Add(line + "\n" + ex.StackTrace);
-            Console.Error.WriteLine("error: " + line);
+            Console.Error.WriteLine("error: " + line + "\n" + ex.StackTrace);
         }
 
         // ---- coroutines

@@ -11,7 +11,7 @@ using System.Threading;
 
 public class server
 {
-	class account
+	public class account
 	{
 		public int id;
 		public string pseudo, email, pass, facebook, lg, platform;
@@ -21,7 +21,7 @@ public class server
 		public bool pro;
 	}
 
-	class tracker
+	public class tracker
 	{
 		public int id;
 		public string idp, ids, val;
@@ -35,10 +35,10 @@ public class server
 
 	public int port;
 	readonly object sync = new object();
-	readonly List<account> accounts = new List<account>();
-	readonly List<tracker> trackers = new List<tracker>();
-	readonly List<string[]> answers = new List<string[]>();   // playerid, question, answer
-	readonly List<string[]> campaigns = new List<string[]>(); // email, event
+	public readonly List<account> accounts = new List<account>();
+	public readonly List<tracker> trackers = new List<tracker>();
+	public readonly List<string[]> answers = new List<string[]>();   // playerid, question, answer
+	public readonly List<string[]> campaigns = new List<string[]>(); // email, event
 	readonly List<string[]> foods = new List<string[]>();     // english, french, kcal
 	HttpListener listener;
 	Thread loop;

@@ -432,6 +432,7 @@ public class manageexov2 : MonoBehaviour {
 		objexos[idactif].GetComponent<manageexoentryv2>().objscreen.SetActive(true);
 	}
 	public void quitsession () {
+		Time.timeScale = 1f;
 		deletekeybackup();
 		Application.LoadLevel("main");
 	}
@@ -664,8 +665,8 @@ public class manageexov2 : MonoBehaviour {
 	public void loadandplayvideo(int id2,string url2)
 	{
 		idactif = id2;
-		for (i=0;i<objexos.Length;i++) {
-			objexos[i].GetComponent<manageexoentryv2>().objscreen.SetActive(false);
+		for (int k=0;k<objexos.Length;k++) {
+			objexos[k].GetComponent<manageexoentryv2>().objscreen.SetActive(false);
 		}
 		StartCoroutine(waitloadandplayvideo(url2));
 	}

@@ -69,6 +69,7 @@ public class managepopsessionover : MonoBehaviour {
 		}
 		string url = "https://backend.example/101fitness/2_2/savehistory.php?idp=" + PlayerPrefs.GetInt("101fitnessidplayer").ToString() + "&history=" + WWW.EscapeURL(toserver);
 		WWW www = new WWW(url);
+		PlayerPrefs.SetInt("101fitnesssavehistorytoserver", 1);
 		yield return www;
 	}
 

@@ -200,6 +200,7 @@ public class menumanager : MonoBehaviour {
 
 	public void gosessioncreated(int id)
 	{
+		GameObject.Find("listsport").GetComponent<listexo>().refreshmyworkout();
 		gosession(id + 1000);
 	}
 
@@ -297,7 +298,11 @@ public class menumanager : MonoBehaviour {
 				{
 					continue;
 				}
-				listexo.sessions sess = lst.getsessionbyid(idsession);
+				listexo.sessions sess = null;
+				if (idsession >= 0 && (idsession < 2000 || (idsession >= 5000 && idsession < 5400) || idsession >= 10000))
+				{
+					sess = lst.getsessionbyid(idsession);
+				}
 				GameObject objentry = Instantiate(prefabhistory);
 				objentry.transform.SetParent(objparenthistory.transform);
 				objentry.GetComponent<RectTransform>().localScale = new Vector3(1f, 1f, 1f);
