@@ -19,7 +19,6 @@ namespace UnityEngine
     {
         internal static System.Random state = new System.Random();
         public static int Range(int min, int max) { return max <= min ? min : state.Next(min, max); }
-        public static float Range(float min, float max) { return min + (float)state.NextDouble() * (max - min); }
     }
 
     public static class Debug

@@ -44,7 +44,6 @@ namespace UnityEngine
         public string tag = "Untagged";
         public Transform transform { get; }
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, true) { }
         internal GameObject(string name, bool inscene)
         {
@@ -90,7 +89,6 @@ namespace UnityEngine
     {
         public GameObject gameObject { get; internal set; }
         public Transform transform { get { return gameObject.transform; } }
-        public string tag { get { return gameObject.tag; } }
         public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
     }
@@ -101,12 +99,11 @@ namespace UnityEngine
         internal readonly List<Transform> children = new List<Transform>();
         public Vector3 localScale = new Vector3(1f, 1f, 1f);
 
-        public Transform parent { get { return parentnode; } set { SetParent(value); } }
+        public Transform parent { get { return parentnode; } }
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
 
-        public void SetParent(Transform p) { SetParent(p, true); }
-        public void SetParent(Transform p, bool worldPositionStays)
+        public void SetParent(Transform p)
         {
             bool wasin = Engine.inscene(gameObject);
             if (parentnode != null) parentnode.children.Remove(this); else Engine.roots.Remove(gameObject);
@@ -132,9 +129,7 @@ namespace UnityEngine
     {
         internal bool awoken, started;
 
-        public Coroutine StartCoroutine(IEnumerator routine) { return Engine.start(this, routine); }
-        public void StopAllCoroutines() { Engine.routines.RemoveAll(r => r.owner == this); }
-    }
+        public Coroutine StartCoroutine(IEnumerator routine) { return Engine.start(this, routine); }    }
 
     public class YieldInstruction { }
 

@@ -17,7 +17,6 @@ namespace Facebook.Unity
     {
         string Error { get; }
         IDictionary<string, object> ResultDictionary { get; }
-        bool Cancelled { get; }
     }
     public interface ILoginResult : IResult { }
     public interface IGraphResult : IResult { }
@@ -26,7 +25,6 @@ namespace Facebook.Unity
     {
         public string Error { get; set; }
         public IDictionary<string, object> ResultDictionary { get; set; } = new Dictionary<string, object>();
-        public bool Cancelled { get; set; }
     }
 
     public static class FB
@@ -46,7 +44,7 @@ namespace Facebook.Unity
         {
             IsLoggedIn = profile() != null;
             Console.WriteLine("facebook: login " + (IsLoggedIn ? "accepted" : "cancelled"));
-            callback(new result { Cancelled = !IsLoggedIn });
+            callback(new result());
         }
 
         public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback)
