@@ -33,6 +33,7 @@ public class menumanager : MonoBehaviour {
 
 	private int currenttab;
 	private int idpreview;
+	private int npreview;
 	private int i;
 
 	private int[] levels = new int[5] { 0, 100, 300, 600, 1000 };
@@ -136,6 +137,7 @@ public class menumanager : MonoBehaviour {
 			return;
 		}
 		idpreview = id;
+		npreview = 0;
 		listexo.sessions sess = GameObject.Find("listsport").GetComponent<listexo>().getsessionbyid(id);
 		objpreview.SetActive(true);
 		tmppreview.text = sess.title;
@@ -188,7 +190,8 @@ public class menumanager : MonoBehaviour {
 		GameObject objentry = Instantiate(prefabpreview);
 		objentry.transform.SetParent(objparentpreview.transform);
 		objentry.GetComponent<RectTransform>().localScale = new Vector3(1f, 1f, 1f);
-		objentry.GetComponent<entryliststartsession>().createentrystartsession(title, time, img, idexo, objparentpreview.transform.childCount % 2 == 1, false);
+		npreview++;
+		objentry.GetComponent<entryliststartsession>().createentrystartsession(title, time, img, idexo, npreview % 2 == 1, false);
 	}
 
 	public void startsession()
