@@ -216,6 +216,8 @@ public static class scenes
         menu.objpreview = obj("screenpreview", canvas, false);
         menu.tmppreview = add<TextMeshProUGUI>("previewtitle", menu.objpreview);
         menu.objparentpreview = obj("previewlist", menu.objpreview);
+        menu.togglefavorite = add<Toggle>("togglefavorite", menu.objpreview);
+        menu.togglefavorite.onValueChanged.AddListener(menu.clickfavorite);
         menu.prefabpreview = prefab("entrypreview");
         var entry = menu.prefabpreview.AddComponent<entryliststartsession>();
         entry.objbtnexpla = obj("btnexpla", menu.prefabpreview);
@@ -405,8 +407,9 @@ public static class scenes
         set(q, "objsanswer", answers);
         set(q, "tmpsanswer", texts);
         set(q, "objbtntextfield", button);
-        set(q, "objtextfield", obj("answerfield", big));
-        set(q, "fieldanswer", add<InputField>("InputFieldanswer", big));
+        var field = obj("answerfield", big);
+        set(q, "objtextfield", field);
+        set(q, "fieldanswer", add<InputField>("InputFieldanswer", field));
         return p;
     }
 

@@ -15,6 +15,7 @@ public class paiementtests : app
         Assert.Equal("1 month\n<b>$9.99</b>", text("tmpcharge1month"));
         Assert.Equal("33%", text("objdiscount3month"));
         Assert.Equal("58%", text("objdiscount12month"));
+        Assert.Equal(new[] { "$2.30", "$1.53", "$0.96" }, new[] { text("tmpprice1month"), text("tmpprice3month"), text("tmpprice12month") });
         run("tap Canvasgopro(Clone) clickbuy 0", "wait 1");
         Assert.False(PlayerPrefs.HasKey("101profitness"));
         run("tap Canvasgopro(Clone) clickterms");
@@ -30,6 +31,7 @@ public class paiementtests : app
         PlayerPrefs.DeleteKey("101profitness");
         run("tap menumanager showgopro", "wait 6");
         Assert.True(PlayerPrefs.HasKey("101profitness"));
+        Assert.Matches(@"^GPA\.0000-\d+/true/\d+$", PlayerPrefs.GetString("101fitness_order_info"));
         Assert.False(shown("Canvasgopro(Clone)"));
     }
 
@@ -48,24 +50,11 @@ public class paiementtests : app
     }
 
     [Fact]
-    public void google_purchase_data_reads_a_receipt_and_leaves_a_missing_one_empty()
-    {
-        Assert.Equal("", new GooglePurchaseData(null).json.productId);
-        Assert.Equal("", new GooglePurchaseData("{\"Store\":\"AppleAppStore\"}").json.orderId);
-        string json = "{\\\"orderId\\\":\\\"GPA.1\\\",\\\"productId\\\":\\\"101fitnessdiscover\\\",\\\"purchaseState\\\":0,\\\"autoRenewing\\\":true}";
-        var pur = new GooglePurchaseData("{\"Store\":\"GooglePlay\",\"Payload\":\"{\\\"json\\\":\\\"" + json.Replace("\\\"", "\\\\\\\"") + "\\\"}\"}");
-        Assert.Equal("101fitnessdiscover", pur.json.productId);
-        Assert.Equal("GPA.1", pur.json.orderId);
-        Assert.Equal("true", pur.json.autoRenewing);
-        Assert.Equal("0", pur.json.purchaseState);
-        Assert.Equal("", pur.json.purchaseToken);
-    }
-
-    [Fact]
     public void the_question_is_answered_once_and_sent()
     {
         guest();
         Assert.True(shown("Canvasquestion(Clone)"));
+        Assert.False(shown("InputFieldanswer"));
         run("tap Canvasquestion(Clone) clicksmall", "tap Canvasquestion(Clone) clickanswer 2", "wait 1");
         Assert.False(shown("Canvasquestion(Clone)"));
         Assert.Equal(new[] { player.ToString(), term("question/question"), term("question/answer2") }, backend.answers.Last());

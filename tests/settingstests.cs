@@ -36,20 +36,24 @@ public class settingstests : app
     }
 
     [Fact]
-    public void twelve_daily_notifications_are_scheduled_from_the_chosen_hour()
+    public void twelve_daily_notifications_are_scheduled_from_the_chosen_hour_unless_switched_off()
     {
         guest();
-        int hour = (DateTime.Now.Hour + 2) % 24;
-        PlayerPrefs.SetInt("101fitnessnotifhours", hour);
-        PlayerPrefs.SetInt("101fitnessnotifminutes", 15);
-        run("wait 5");
+        var at = DateTime.Now.AddMinutes(10);
+        run("tap menumanager changetab 2", "wait 1", "tap screensettings gotab 1", "wait 1", "type InputFieldhours " + at.Hour,
+            "type InputFieldminutes " + at.Minute, "tap screenappsettings clicksave", "wait 5");
         var s = UTNotifications.Manager.Instance.scheduled;
         Assert.Equal(Enumerable.Range(1, 12), s.Keys);
-        var target = DateTime.Today.AddHours(hour).AddMinutes(15);
-        if (target < DateTime.Now) target = target.AddDays(1);
-        Assert.InRange((DateTime.Now.AddSeconds(s[1].seconds) - target).TotalSeconds, -2, 62);
+        Assert.InRange(s[1].seconds, 540, 600);
         Assert.Equal(86400, s[2].seconds - s[1].seconds);
         Assert.Equal(term("notif/notif0"), s[1].text);
+        for (int on = 0; on < 2; on++)
+        {
+            run("tap menumanager changetab 2", "wait 1", "tap screensettings gotab 1", "wait 1", "tap screenappsettings clicknotif", "tap screenappsettings clicksave");
+            restart();
+            run("wait 5");
+            Assert.Equal(on * 12, UTNotifications.Manager.Instance.scheduled.Count);
+        }
     }
 
     [Fact]
@@ -72,6 +76,25 @@ public class settingstests : app
         Assert.Equal("login", Engine.scene);
         Assert.False(PlayerPrefs.HasKey("101fitnessidplayer"));
         Assert.True(PlayerPrefs.HasKey("101profitness"));
+    }
+
+    [Fact]
+    public void sessions_marked_favorite_on_their_preview_are_counted_in_settings()
+    {
+        guest();
+        run("tap menumanager gosession 5000", "toggle togglefavorite on", "tap menumanager gosession 10000", "toggle togglefavorite on");
+        restart();
+        run("tap menumanager changetab 2", "wait 1");
+        Assert.Equal("2 " + term("settings/Sessions"), text("tmpcurfavorite"));
+        run("tap menumanager gosession 5000");
+        Assert.True(get<Toggle>("togglefavorite").isOn);
+        run("toggle togglefavorite off", "tap menumanager gosession 40000");
+        Assert.False(get<Toggle>("togglefavorite").isOn);
+        restart();
+        run("tap menumanager changetab 2", "wait 1");
+        Assert.Equal("1 " + term("settings/Session"), text("tmpcurfavorite"));
+        run("tap menumanager gosession 10000", "toggle togglefavorite off");
+        Assert.False(PlayerPrefs.HasKey("101fitness_favorite"));
     }
 
     [Fact]

@@ -113,5 +113,7 @@ public class starttests : app
         restart();
         Assert.Equal("Chenille", catalogue.listexercices[2].title);
         Assert.Equal("Perdre du poids", text("mygoal"));
+        run("tap menumanager gosession 5000", "tap menumanager startsession", "wait 1");
+        Assert.True(get<AudioSource>("Canvassession(Clone)").mute);
     }
 }

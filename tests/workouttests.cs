@@ -24,6 +24,20 @@ public class workouttests : app
         run("tap menumanager gosession " + id, "tap menumanager startsession", "wait 2");
     }
 
+    static int seconds(string text) { return int.Parse(System.Text.RegularExpressions.Regex.Match(text, @"(\d+)(</color>)? sec").Groups[1].Value); }
+
+    // a level-2 player opens the preview of a session and starts it: each step counts down what the preview said
+    static void startsessionaspreviewed(int id)
+    {
+        PlayerPrefs.SetFloat("101fitnesscoef", 1.25f);
+        run("tap menumanager gosession " + id);
+        var steps = Enumerable.Range(0, find("previewlist").transform.childCount).Select(i => find("previewlist").transform.GetChild(i).GetComponent<entryliststartsession>())
+            .Where(e => e.tmptitle.text != term("short/break")).Select(e => seconds(e.tmptime.text)).ToList();
+        run("tap menumanager startsession", "wait 2");
+        var goals = cards().Select(c => c.GetComponent<manageexoentryv2>()).Where(e => e != null).Select(e => seconds(e.tmpgoal.text)).ToList();
+        Assert.Equal(steps, goals.Take(steps.Count));
+    }
+
     [Fact]
     public void a_program_lists_its_days_done_next_and_locked()
     {
@@ -46,7 +60,7 @@ public class workouttests : app
     public void a_session_goes_through_warm_up_rounds_breaks_and_stretching_to_its_end()
     {
         guest();
-        startsession(5000);
+        startsessionaspreviewed(5000);
         Assert.True(shown("warmup"));
         Assert.Equal(0, current());
         Assert.Equal(2, count("break(Clone)"));
@@ -65,6 +79,14 @@ public class workouttests : app
         Assert.Equal(player.ToString(), tracker.idp);
         Assert.Equal("5000", tracker.ids);
         Assert.True(tracker.over);
+    }
+
+    [Fact]
+    public void a_hiit_session_counts_twenty_seconds_a_step_as_its_preview_says()
+    {
+        guest();
+        startsessionaspreviewed(40000);
+        Assert.Equal(7, count("break(Clone)"));
     }
 
     [Fact]
@@ -171,8 +193,14 @@ public class workouttests : app
         Assert.Equal("24,25,26,27", PlayerPrefs.GetString("101fitnesscreatemyworkoutexo0"));
         Assert.Equal("Evening", text("tmpsessiontitle"));
         Assert.Equal(6 + 3 * 4, cards().Count(c => c.name == "exercise(Clone)") - catalogue.getsessionbyid(1000).liststrech.Split(',').Length);
-        run("tap Canvassession(Clone) quitsession", "wait 1", "tap screenworkout clickbanner 2", "wait 1", "tap entrymyworkout(Clone) deleteit", "wait 1");
-        Assert.False(PlayerPrefs.HasKey("101fitnesscreatemyworkout0"));
-        Assert.Equal(0, count("entrymyworkout(Clone)"));
+        run("tap Canvassession(Clone) quitsession", "wait 1", "tap screenworkout clickbanner 2", "wait 1", "tap Canvasmyprogram(Clone) gocreate", "wait 1",
+            "toggle entrycreateexo(Clone)[5] on", "toggle entrycreateexo(Clone)[6] on", "toggle entrycreateexo(Clone)[7] on", "type InputFieldmyworkout Cardio",
+            "tap Canvasmyprogram(Clone) gocreate2", "wait 1", "tap screenworkout clickbanner 2", "wait 1", "tap entrymyworkout(Clone)[0] deleteit", "wait 1");
+        Assert.Equal(1, count("entrymyworkout(Clone)"));
+        restart();
+        run("tap screenworkout clickbanner 2", "wait 1");
+        Assert.Equal("Cardio", text(find("entrymyworkout(Clone)"), "tmptitle"));
+        run("tap entrymyworkout(Clone) gogo", "tap menumanager startsession", "wait 2");
+        Assert.Equal("Cardio", text("tmpsessiontitle"));
     }
 }

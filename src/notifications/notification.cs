@@ -45,7 +45,7 @@ public class notification : MonoBehaviour {
                 hours--;
             }
         }
-        if (hours == hoursnow)
+        if (hours == hoursnow && minutes <= minsnow)
         {
             sec = 24 * 60 * 60;
         }
@@ -61,6 +61,10 @@ public class notification : MonoBehaviour {
         for (int c = 1;c < 13;c++)
         {
             UTNotifications.Manager.Instance.CancelNotification(c);
+        }
+        if (PlayerPrefs.GetInt("101fitnessnotif") != 1)
+        {
+            yield break;
         }
 
 

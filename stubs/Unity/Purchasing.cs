@@ -61,7 +61,7 @@ namespace UnityEngine.Purchasing
         {
             string price;
             UnityPurchasing.prices.TryGetValue(id, out price);
-            products.Add(new Product(new ProductDefinition(id, type), new ProductMetadata(price ?? "$9.99")));
+            products.Add(new Product(new ProductDefinition(id, type), new ProductMetadata(price)));
             return this;
         }
     }

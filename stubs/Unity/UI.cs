@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UI (Image, Button, Toggle, InputField), UnityEngine.EventSystems,
+// Stand-in for UnityEngine.UI (Image, Button, Toggle and its event, InputField), UnityEngine.EventSystems,
 // UnityEngine.Events and UnityEngine.Analytics (which prints its events), and TMPro's text.
 using System;
 using UnityEngine.EventSystems;
@@ -21,7 +21,11 @@ namespace UnityEngine.UI
 
     public class Toggle : Selectable
     {
-        public bool isOn;
+        public class ToggleEvent : Events.UnityEvent<bool> { }
+        // the handlers the editor wires to the toggle: a change of isOn calls them
+        public readonly ToggleEvent onValueChanged = new ToggleEvent();
+        bool on;
+        public bool isOn { get { return on; } set { if (on == value) return; on = value; onValueChanged.Invoke(value); } }
     }
 
     public class InputField : Selectable
@@ -50,6 +54,14 @@ namespace UnityEngine.EventSystems
 namespace UnityEngine.Events
 {
     public delegate void UnityAction();
+    public delegate void UnityAction<T0>(T0 arg0);
+
+    public class UnityEvent<T0>
+    {
+        event UnityAction<T0> calls;
+        public void AddListener(UnityAction<T0> call) { calls += call; }
+        public void Invoke(T0 arg0) { calls?.Invoke(arg0); }
+    }
 }
 
 namespace UnityEngine.Analytics

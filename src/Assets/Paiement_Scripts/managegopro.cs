@@ -138,6 +138,9 @@ public class managegopro : MonoBehaviour {
         string strpricepermonth1 = symbol1month + f1month.ToString("F2");
         string strpricepermonth3 = symbol3months + f3months.ToString("F2");
         string strpricepermonth12 = symbol12months + f12months.ToString("F2");
+        tmpprice1month.text = strpricepermonth1;
+        tmpprice3month.text = strpricepermonth3;
+        tmpprice12month.text = strpricepermonth12;
 
         float discount3months = f3months / f1month * 100f;
         discount3months = 100f - discount3months;

@@ -42,6 +42,8 @@ public class manageexov2 : MonoBehaviour {
 		m_srcVideo.OnVideoFirstFrameReady += OnFirstFrameReady;
 		musicprogress = Random.Range(0,musiclist.Length);
 		audio.clip = musicwarmup;
+		sound = PlayerPrefs.GetInt("101fitnesssound") != 1;
+		clicksound();
 		started = false;
 		Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
 	}
@@ -190,7 +192,7 @@ public class manageexov2 : MonoBehaviour {
 			objexos[i] = Instantiate(prefabpos);
 			objexos[i].transform.SetParent(parentposition.transform);
 			objexos[i].GetComponent<RectTransform>().localScale = vecscale;
-			objexos[i].GetComponent<manageexoentryv2>().setupposition(i,idsexo[i],this,i<lengthwarmup || i>=lengthwarmup+ilengthsession,ischallenge);
+			objexos[i].GetComponent<manageexoentryv2>().setupposition(i,idsexo[i],this,i<lengthwarmup || i>=lengthwarmup+lengthexo,ischallenge);
 		}
 
 		StartCoroutine(waitandreplacecontent());

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Globalization;
 using UnityEngine;
+using UnityEngine.UI;
 using TMPro;
 using I2.Loc;
 
@@ -27,6 +28,7 @@ public class menumanager : MonoBehaviour {
 	public GameObject prefabpreview;
 	public GameObject objparentpreview;
 	public TextMeshProUGUI tmppreview;
+	public Toggle togglefavorite;
 
 	public GameObject prefabhistory;
 	public GameObject objparenthistory;
@@ -141,6 +143,7 @@ public class menumanager : MonoBehaviour {
 		listexo.sessions sess = GameObject.Find("listsport").GetComponent<listexo>().getsessionbyid(id);
 		objpreview.SetActive(true);
 		tmppreview.text = sess.title;
+		togglefavorite.isOn = System.Array.IndexOf(PlayerPrefs.GetString("101fitness_favorite").Split(","[0]), id.ToString()) >= 0;
 		for (i = objparentpreview.transform.childCount - 1; i >= 0; i--)
 		{
 			Destroy(objparentpreview.transform.GetChild(i).gameObject);
@@ -166,6 +169,26 @@ public class menumanager : MonoBehaviour {
 		addpreview(sess.liststrech.Split(","[0]), 2, false);
 	}
 
+	// the favorites: the ids of the sessions, comma-separated
+	public void clickfavorite(bool on)
+	{
+		List<string> ids = new List<string>(PlayerPrefs.GetString("101fitness_favorite").Split(","[0]));
+		ids.Remove(string.Empty);
+		ids.Remove(idpreview.ToString());
+		if (on)
+		{
+			ids.Add(idpreview.ToString());
+		}
+		if (ids.Count == 0)
+		{
+			PlayerPrefs.DeleteKey("101fitness_favorite");
+		}
+		else
+		{
+			PlayerPrefs.SetString("101fitness_favorite", string.Join(",", ids.ToArray()));
+		}
+	}
+
 	void addpreview(string[] ids, int img, bool iscoef)
 	{
 		foreach (string str in ids)
@@ -173,7 +196,7 @@ public class menumanager : MonoBehaviour {
 			int idexo = int.Parse(str);
 			listexo.exercice exe = GameObject.Find("listsport").GetComponent<listexo>().listexercices[idexo];
 			int time = exe.times;
-			if (idpreview >= 40000 && idpreview < 50000 && iscoef)
+			if (idpreview >= 40000 && idpreview < 50000)
 			{
 				time = 20;
 			}

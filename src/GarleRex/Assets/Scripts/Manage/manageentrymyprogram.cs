@@ -37,7 +37,7 @@ public class manageentrymyprogram : MonoBehaviour
 
     public void deleteit()
     {
-        PlayerPrefs.DeleteKey("101fitnesscreatemyworkout" + id.ToString());
+        PlayerPrefs.SetInt("101fitnesscreatemyworkoutdelete" + id.ToString(), 1);
 
         Destroy(objme);
     }
