@@ -10,11 +10,13 @@ using Xunit;
 
 public class workouttests : app
 {
-    static List<GameObject> cards()
+    static List<GameObject> children(string name)
     {
-        var c = find("carousel").transform;
+        var c = find(name).transform;
         return Enumerable.Range(0, c.childCount).Select(i => c.GetChild(i).gameObject).ToList();
     }
+
+    static List<GameObject> cards() { return children("carousel"); }
 
     static int current() { return cards().FindIndex(g => g.GetComponent<Toggle>() != null && g.GetComponent<Toggle>().isOn); }
     static manageexoentryv2 exercise(int card) { return cards()[card].GetComponent<manageexoentryv2>(); }
@@ -31,8 +33,7 @@ public class workouttests : app
     {
         PlayerPrefs.SetFloat("101fitnesscoef", 1.25f);
         run("tap menumanager gosession " + id);
-        var steps = Enumerable.Range(0, find("previewlist").transform.childCount).Select(i => find("previewlist").transform.GetChild(i).GetComponent<entryliststartsession>())
-            .Where(e => e.tmptitle.text != term("short/break")).Select(e => seconds(e.tmptime.text)).ToList();
+        var steps = children("previewlist").Select(g => g.GetComponent<entryliststartsession>()).Where(e => e.tmptitle.text != term("short/break")).Select(e => seconds(e.tmptime.text)).ToList();
         run("tap menumanager startsession", "wait 2");
         var goals = cards().Select(c => c.GetComponent<manageexoentryv2>()).Where(e => e != null).Select(e => seconds(e.tmpgoal.text)).ToList();
         Assert.Equal(steps, goals.Take(steps.Count));

@@ -129,7 +129,8 @@ namespace UnityEngine
     {
         internal bool awoken, started;
 
-        public Coroutine StartCoroutine(IEnumerator routine) { return Engine.start(this, routine); }    }
+        public Coroutine StartCoroutine(IEnumerator routine) { return Engine.start(this, routine); }
+    }
 
     public class YieldInstruction { }
 
@@ -194,7 +195,6 @@ namespace UnityEngine
             time = 0; delta = 0; scale = 1f; frame = 0; pending = null; scene = null; quit = false;
             Random.state = new System.Random(101);
             PlayerPrefs.load();
-            I2.Loc.LocalizationManager.reset();
             UnityEngine.Purchasing.UnityPurchasing.reset();
             UTNotifications.Manager.Instance = new UTNotifications.Manager();
             Facebook.Unity.FB.reset();

@@ -25,8 +25,6 @@ namespace I2.Loc
             }
         }
 
-        internal static void reset() { }
-
         public static string CurrentLanguage
         {
             get
