@@ -36,6 +36,16 @@ public class paiementtests : app
     }
 
     [Fact]
+    public void go_pro_reads_store_prices_in_a_comma_locale()
+    {
+        guest();
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("fr-FR");
+        run("tap menumanager showgopro", "wait 1");
+        Assert.Equal("33%", text("objdiscount3month"));
+        Assert.Equal("$2,30", text("tmpprice1month"));
+    }
+
+    [Fact]
     public void a_promo_code_opens_the_promo_offer_until_the_player_is_pro()
     {
         guest();
@@ -70,7 +80,7 @@ public class paiementtests : app
         guest();
         run("type InputFieldanswer ab", "tap Canvasquestion(Clone) ontextfieldendedit");
         Assert.False(get<Button>("btnanswertext").interactable);
-        run("type InputFieldanswer abc", "tap Canvasquestion(Clone) ontextfieldendedit", "wait 1", "tap Canvasquestion(Clone) answertextfield");
+        run("type InputFieldanswer abc", "tap Canvasquestion(Clone) ontextfieldendedit", "tap Canvasquestion(Clone) answertextfield");
         Assert.Equal("abc", backend.answers.Last()[2]);
         Assert.False(shown("Canvasquestion(Clone)"));
     }

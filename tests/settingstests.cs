@@ -106,10 +106,12 @@ public class settingstests : app
         Assert.Equal("25", get<InputField>("inputage").text);
         Assert.Equal("27.8", text("tmpbmi"));
         Assert.Equal(term("settings/bmi/3"), text("tmpbmisub"));
-        run("tap screenuserinfo gosave", "wait 1");
+        run("type inputage ", "tap screenuserinfo changeage", "type inputheight 180.5", "tap screenuserinfo gosave", "wait 1");
+        Assert.Equal(25, PlayerPrefs.GetInt("101fitnessageplayer"));
+        Assert.Equal(180.5f, PlayerPrefs.GetFloat("101fitnessheight"));
         Assert.Equal(90f, PlayerPrefs.GetFloat("101fitnessweight"));
         Assert.Equal(90f, account(player).weight);
-        Assert.Equal(180f, account(player).height);
+        Assert.Equal(180.5f, account(player).height);
         Assert.True(shown("settingsmain"));
     }
 

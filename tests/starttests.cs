@@ -1,5 +1,6 @@
 // J1 boot, J2 profile wizard, J3 accounts, J4 login, J13 language
 using System;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -22,9 +23,16 @@ public class starttests : app
     [Fact]
     public void the_wizard_keeps_values_in_range_and_saves_the_profile_and_coefficient()
     {
-        run("tap panelregister clicksex false", "tap fieldage oneditend 120", "tap fieldage clickless", "tap fieldweight oneditend 100",
+        run("tap panelregister clicksex false", "type fieldage ", "tap panelregister clicknextstep1");
+        Assert.True(shown("fieldage"));
+        Assert.True(get<Button>("btnnext1").interactable);
+        run("tap fieldage oneditend x");
+        Assert.Equal("25", get<InputField>("fieldage").text);
+        run("tap fieldage oneditend 120", "tap fieldage clickless", "tap fieldweight oneditend 100",
             "tap panelregister clicknextstep1", "tap panelregister clicklevel 2", "tap panelregister clickgoal 1",
-            "tap fieldtarget oneditend 80", "tap panelregister clicknextstep3");
+            "type fieldtarget abc", "tap panelregister clicknextstep3");
+        Assert.True(shown("fieldtarget"));
+        run("tap fieldtarget oneditend 80", "tap panelregister clicknextstep3");
         Assert.Equal(24, PlayerPrefs.GetInt("101fitnessageplayer"));
         Assert.Equal(100f, PlayerPrefs.GetFloat("101fitnessweight"));
         Assert.Equal(2, PlayerPrefs.GetInt("101fitnesslevel"));
@@ -75,6 +83,35 @@ public class starttests : app
         Assert.Equal("main", Engine.scene);
         Assert.Equal(id, player);
         Assert.Equal("Carla", PlayerPrefs.GetString("101fitnessname"));
+        newphone();
+        Engine.facebook = "fb" + Guid.NewGuid().ToString("N") + ",Dana";
+        run("tap loginscreen btnregisterfacebook", "wait 1");
+        Assert.Equal("main", Engine.scene);
+        Assert.Equal("", account(player).email);
+    }
+
+    [Fact]
+    public void a_comma_locale_sends_and_reads_decimals_as_the_server_writes_them()
+    {
+        run("tap panelregister clicksex true", "tap panelregister clicknextstep1", "tap panelregister clicklevel 2", "tap panelregister clickgoal 0");
+        CultureInfo.CurrentCulture = new CultureInfo("fr-FR");
+        run("tap panelregister clicknextstep3", "type InputFieldregName Bob", "type InputFieldregEmail " + Guid.NewGuid().ToString("N") + "@mail.example",
+            "type InputFieldregPass secret", "tap panelregister changevaluelogin", "tap loginscreen btnemail", "wait 1");
+        Assert.Equal(1.25f, account(player).coef);
+        string email = account(player).email;
+        newphone();
+        run("tap panellogin SetActive true", "type InputFieldloginEmail " + email, "type InputFieldloginPass secret", "tap panellogin changevalues", "tap panellogin gologin", "wait 1");
+        Assert.Equal("main", Engine.scene);
+        Assert.Equal(1.25f, PlayerPrefs.GetFloat("101fitnesscoef"));
+        newphone();
+        Engine.facebook = "fb" + Guid.NewGuid().ToString("N") + ",Carla,carla@mail.example";
+        PlayerPrefs.SetFloat("101fitnesscoef", 1.25f);
+        run("tap loginscreen btnregisterfacebook", "wait 1");
+        Assert.Equal(1.25f, account(player).coef);
+        newphone();
+        run("tap loginscreen btnloginfacebook", "wait 1");
+        Assert.Equal("main", Engine.scene);
+        Assert.Equal(1.25f, PlayerPrefs.GetFloat("101fitnesscoef"));
     }
 
     [Fact]
@@ -95,6 +132,10 @@ public class starttests : app
         Assert.Equal(20, PlayerPrefs.GetInt("101fitnesspoints"));
         Assert.True(PlayerPrefs.HasKey("101profitness"));
         Assert.Equal("10000&01/12/2026&600", PlayerPrefs.GetString("101fitness_history_0"));
+        Engine.baseurl = "http://127.0.0.1:" + server.freeport();
+        restart();
+        Assert.Equal("main", Engine.scene);
+        Assert.False(PlayerPrefs.HasKey("101profitness"));
     }
 
     [Fact]
@@ -115,5 +156,9 @@ public class starttests : app
         Assert.Equal("Perdre du poids", text("mygoal"));
         run("tap menumanager gosession 5000", "tap menumanager startsession", "wait 1");
         Assert.True(get<AudioSource>("Canvassession(Clone)").mute);
+        restart();
+        run("tap menumanager changetab 2", "wait 1", "tap screensettings gotab 1", "wait 1", "type InputFieldhours ", "tap screenappsettings clicksave", "wait 1");
+        Assert.Equal(7, PlayerPrefs.GetInt("101fitnessnotifhours"));
+        Assert.True(shown("settingsmain"));
     }
 }

@@ -83,6 +83,20 @@ public class workouttests : app
     }
 
     [Fact]
+    public void a_session_starts_without_its_images_and_loads_them_once_the_server_answers()
+    {
+        guest();
+        string server = Engine.baseurl;
+        Engine.baseurl = "http://127.0.0.1:" + global::server.freeport();
+        startsession(5000);
+        Assert.False(shown("block"));
+        Assert.Empty(Directory.GetFiles(data, "img*"));
+        Engine.baseurl = server;
+        run("tap Canvassession(Clone) skipwarmup", "wait 1");
+        Assert.NotEmpty(Directory.GetFiles(data, "img*"));
+    }
+
+    [Fact]
     public void a_hiit_session_counts_twenty_seconds_a_step_as_its_preview_says()
     {
         guest();

@@ -5,6 +5,7 @@ namespace Facebook.Unity.Example
 	using UnityEngine.Analytics;
 	using System;
 	using System.Collections;
+	using System.Globalization;
 	using System.Collections.Generic;
 	using System.Linq;
 	using System.Text;
@@ -72,6 +73,7 @@ namespace Facebook.Unity.Example
 			if (!string.IsNullOrEmpty(www.error))
 			{
 				Debug.Log("error");
+				Application.LoadLevel ("main");
 			}
 			else{
 
@@ -246,17 +248,18 @@ namespace Facebook.Unity.Example
 
 			string urlname = WWW.EscapeURL(GameObject.Find ("InputFieldregName").GetComponent<InputField> ().text);
 			string urlemail = WWW.EscapeURL(GameObject.Find ("InputFieldregEmail").GetComponent<InputField> ().text);
-			string urlpass =  WWW.EscapeURL(GameObject.Find ("InputFieldregPass").GetComponent<InputField> ().text);
+			WWWForm form = new WWWForm ();
+			form.AddField ("pass", GameObject.Find ("InputFieldregPass").GetComponent<InputField> ().text);
 
 			PlayerPrefs.SetString ("101fitnessname", GameObject.Find ("InputFieldregName").GetComponent<InputField> ().text);
 			PlayerPrefs.SetString ("101fitnessemail", GameObject.Find ("InputFieldregEmail").GetComponent<InputField> ().text);
 
 			string fbid = "0";
-			string urlweight = PlayerPrefs.GetFloat("101fitnessweight").ToString();
-			string urlheight = PlayerPrefs.GetFloat("101fitnessheight").ToString();
-			string urlcoef = PlayerPrefs.GetFloat("101fitnesscoef").ToString();
+			string urlweight = PlayerPrefs.GetFloat("101fitnessweight").ToString(CultureInfo.InvariantCulture);
+			string urlheight = PlayerPrefs.GetFloat("101fitnessheight").ToString(CultureInfo.InvariantCulture);
+			string urlcoef = PlayerPrefs.GetFloat("101fitnesscoef").ToString(CultureInfo.InvariantCulture);
 			string urlage =  PlayerPrefs.GetInt("101fitnessageplayer").ToString();
-			string urltargetweight =  PlayerPrefs.GetFloat("101fitnessweighttarget").ToString();
+			string urltargetweight =  PlayerPrefs.GetFloat("101fitnessweighttarget").ToString(CultureInfo.InvariantCulture);
 
 
 			I2.Loc.LocalizedString _MyLocalizedString = "lg";
@@ -269,10 +272,10 @@ namespace Facebook.Unity.Example
 
 
 
-			string url = "https://backend.example/101fitness/2_2/101registeremailandguest2_2.php?pseudo="+urlname+"&email="+urlemail+"&pass="+urlpass+"&lg="+urllg+"&platform="+urlplatform + "&coef="+urlcoef +"&weight="+urlweight +"&height="+urlheight +"&age="+urlage +"&weighttarget="+urltargetweight;
+			string url = "https://backend.example/101fitness/2_2/101registeremailandguest2_2.php?pseudo="+urlname+"&email="+urlemail+"&lg="+urllg+"&platform="+urlplatform + "&coef="+urlcoef +"&weight="+urlweight +"&height="+urlheight +"&age="+urlage +"&weighttarget="+urltargetweight;
 		
-			WWW www = new WWW(url);
-			Debug.Log(url.Replace("&pass="+urlpass+"&", "&pass=***&"));
+			WWW www = new WWW(url, form);
+			Debug.Log(url);
 
 			yield return www;
 			// check for errors
@@ -348,11 +351,11 @@ namespace Facebook.Unity.Example
 			PlayerPrefs.SetString ("101fitnessname", GameObject.Find ("InputFieldregName").GetComponent<InputField> ().text);
 			PlayerPrefs.SetString ("101fitnessemail", "0");
 
-			string urlweight = PlayerPrefs.GetFloat("101fitnessweight").ToString();
-			string urlheight = PlayerPrefs.GetFloat("101fitnessheight").ToString();
-			string urlcoef = PlayerPrefs.GetFloat("101fitnesscoef").ToString();
+			string urlweight = PlayerPrefs.GetFloat("101fitnessweight").ToString(CultureInfo.InvariantCulture);
+			string urlheight = PlayerPrefs.GetFloat("101fitnessheight").ToString(CultureInfo.InvariantCulture);
+			string urlcoef = PlayerPrefs.GetFloat("101fitnesscoef").ToString(CultureInfo.InvariantCulture);
 			string urlage =  PlayerPrefs.GetInt("101fitnessageplayer").ToString();
-			string urltargetweight =  PlayerPrefs.GetFloat("101fitnessweighttarget").ToString();
+			string urltargetweight =  PlayerPrefs.GetFloat("101fitnessweighttarget").ToString(CultureInfo.InvariantCulture);
 
 
 			I2.Loc.LocalizedString _MyLocalizedString = "lg";
@@ -481,11 +484,12 @@ namespace Facebook.Unity.Example
 			if (result.Error == null) {
 			
 
+				string email = result.ResultDictionary.ContainsKey("email") ? result.ResultDictionary["email"].ToString() : string.Empty;
 				debuggerfb(result.ResultDictionary["id"].ToString());
 				debuggerfb(result.ResultDictionary["name"].ToString());
-				debuggerfb(result.ResultDictionary["email"].ToString());
+				debuggerfb(email);
 
-				StartCoroutine (goregisterinfofb (result.ResultDictionary["name"].ToString(),result.ResultDictionary["email"].ToString(),result.ResultDictionary["id"].ToString()));
+				StartCoroutine (goregisterinfofb (result.ResultDictionary["name"].ToString(),email,result.ResultDictionary["id"].ToString()));
 
 
 			} else {
@@ -536,10 +540,10 @@ namespace Facebook.Unity.Example
 				string urlemail = WWW.EscapeURL (tempemail);
 				string urlfb = WWW.EscapeURL (tempfbid);
 				string urlage = PlayerPrefs.GetInt ("101fitnessageplayer").ToString ();
-				string urlweight = PlayerPrefs.GetFloat ("101fitnessweight").ToString ();
-				string urlheight = PlayerPrefs.GetFloat ("101fitnessheight").ToString ();
-				string urlcoef = PlayerPrefs.GetFloat ("101fitnesscoef").ToString ();
-				string urltargetweight = PlayerPrefs.GetFloat ("101fitnessweighttarget").ToString ();
+				string urlweight = PlayerPrefs.GetFloat ("101fitnessweight").ToString (CultureInfo.InvariantCulture);
+				string urlheight = PlayerPrefs.GetFloat ("101fitnessheight").ToString (CultureInfo.InvariantCulture);
+				string urlcoef = PlayerPrefs.GetFloat ("101fitnesscoef").ToString (CultureInfo.InvariantCulture);
+				string urltargetweight = PlayerPrefs.GetFloat ("101fitnessweighttarget").ToString (CultureInfo.InvariantCulture);
 				I2.Loc.LocalizedString _MyLocalizedString = "lg";
 
 				string urllg = (string)_MyLocalizedString;
@@ -594,13 +598,13 @@ namespace Facebook.Unity.Example
 						string[] strs = www.text.Split ("," [0]); 
 
 						PlayerPrefs.SetInt ("101fitnessidplayer", int.Parse (strs[0]));
-						PlayerPrefs.SetFloat ("101fitnesscoef", float.Parse(strs[1]));
-						PlayerPrefs.SetFloat ("101fitnessweight", float.Parse(strs[2]));
-						PlayerPrefs.SetFloat ("101fitnessheight", float.Parse(strs[3]));
+						PlayerPrefs.SetFloat ("101fitnesscoef", float.Parse(strs[1], CultureInfo.InvariantCulture));
+						PlayerPrefs.SetFloat ("101fitnessweight", float.Parse(strs[2], CultureInfo.InvariantCulture));
+						PlayerPrefs.SetFloat ("101fitnessheight", float.Parse(strs[3], CultureInfo.InvariantCulture));
 						PlayerPrefs.SetInt ("101fitnessageplayer", int.Parse(strs[4]));
 						PlayerPrefs.SetInt ("101fitnesspoints", int.Parse(strs[5]));
 						PlayerPrefs.SetString ("101fitnesshistorysave", strs[6]);
-						PlayerPrefs.SetFloat ("101fitnessweighttarget", float.Parse (strs [7]));
+						PlayerPrefs.SetFloat ("101fitnessweighttarget", float.Parse (strs [7], CultureInfo.InvariantCulture));
 
 
 						StartCoroutine (checkifpro ());

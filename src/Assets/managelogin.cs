@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using UnityEngine.UI;
+using System.Globalization;
 
 public class managelogin : MonoBehaviour
 {
@@ -87,15 +88,16 @@ public class managelogin : MonoBehaviour
 
 		btnlogin.interactable = false;
 
-		urlpass= WWW.EscapeURL(urlpass);
+		WWWForm form = new WWWForm ();
+		form.AddField ("pass", urlpass);
 		urlemail= WWW.EscapeURL(urlemail);
 
 
-		string url = "https://backend.example/101fitness/2_2/101fitnesslogin2_3.php?pass="+urlpass+"&email="+urlemail;
+		string url = "https://backend.example/101fitness/2_2/101fitnesslogin2_3.php?email="+urlemail;
 
-		Debug.Log (url.Replace("?pass="+urlpass+"&", "?pass=***&"));
+		Debug.Log (url);
 
-		WWW www = new WWW(url);
+		WWW www = new WWW(url, form);
 
 		yield return www;
 		// check for errors
@@ -133,7 +135,7 @@ public class managelogin : MonoBehaviour
 				}
 
 
-				float coef = float.Parse(strs [3]);
+				float coef = float.Parse(strs [3], CultureInfo.InvariantCulture);
 
 				int weight =int.Parse (strs [4]);
 				int height = int.Parse (strs [5]);
@@ -147,7 +149,7 @@ public class managelogin : MonoBehaviour
 				PlayerPrefs.SetFloat ("101fitnessheight", height);
 				PlayerPrefs.SetInt ("101fitnessageplayer", age);
 				PlayerPrefs.SetInt ("101fitnesspoints", points);
-				PlayerPrefs.SetFloat ("101fitnessweighttarget", float.Parse(strs [8]));
+				PlayerPrefs.SetFloat ("101fitnessweighttarget", float.Parse(strs [8], CultureInfo.InvariantCulture));
 
 
 

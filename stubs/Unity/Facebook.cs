@@ -1,5 +1,5 @@
 // Stand-in for the Facebook SDK (sign-in service): Init calls back; a login succeeds with the profile
-// that the setting Engine.facebook gives ("id,name,email"), else it is cancelled; FB.API("/me...")
+// that the setting Engine.facebook gives ("id,name,email", or "id,name" without an email), else it is cancelled; FB.API("/me...")
 // answers that profile.
 using System;
 using System.Collections.Generic;
@@ -56,7 +56,7 @@ namespace Facebook.Unity
             {
                 r.ResultDictionary["id"] = p[0];
                 r.ResultDictionary["name"] = p[1];
-                r.ResultDictionary["email"] = p[2];
+                if (p.Length == 3) r.ResultDictionary["email"] = p[2];
             }
             callback(r);
         }
@@ -64,7 +64,7 @@ namespace Facebook.Unity
         static string[] profile()
         {
             var p = Engine.facebook?.Split(',');
-            return p != null && p.Length == 3 ? p : null;
+            return p != null && p.Length >= 2 && p.Length <= 3 ? p : null;
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.WWW: real HTTP. With the setting Engine.baseurl (FITNESS101_BASE), a request
+// Stand-in for UnityEngine.WWW and WWWForm: real HTTP (GET, or POST of a form). With the setting Engine.baseurl (FITNESS101_BASE), a request
 // for https://HOST/PATH?Q goes to BASE/HOST/PATH?Q. A frame does not start while a request is in flight.
 using System;
 using System.Collections.Generic;
@@ -19,22 +19,24 @@ namespace UnityEngine
         public string error { get; private set; }
         public byte[] bytes { get; private set; } = new byte[0];
 
-        public WWW(string url)
+        public WWW(string url) : this(url, null) { }
+
+        public WWW(string url, WWWForm form)
         {
             this.url = url;
             string target = url;
             int scheme = url.IndexOf("://", StringComparison.Ordinal);
             if (!string.IsNullOrEmpty(Engine.baseurl) && url.StartsWith("http", StringComparison.Ordinal) && scheme > 0)
                 target = Engine.baseurl.TrimEnd('/') + "/" + url.Substring(scheme + 3);
-            task = fetch(target);
+            task = fetch(target, form);
             lock (inflight) inflight.Add(this);
         }
 
-        async Task fetch(string target)
+        async Task fetch(string target, WWWForm form)
         {
             try
             {
-                using (var answer = await client.GetAsync(target).ConfigureAwait(false))
+                using (var answer = await (form == null ? client.GetAsync(target) : client.PostAsync(target, new FormUrlEncodedContent(form.fields))).ConfigureAwait(false))
                 {
                     bytes = await answer.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
                     if (!answer.IsSuccessStatusCode) error = (int)answer.StatusCode + " " + answer.ReasonPhrase;
@@ -65,5 +67,11 @@ namespace UnityEngine
 
         public static string EscapeURL(string s) { return WebUtility.UrlEncode(s); }
         public void Dispose() { }
+    }
+
+    public class WWWForm
+    {
+        internal readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
+        public void AddField(string fieldName, string value) { fields.Add(new KeyValuePair<string, string>(fieldName, value)); }
     }
 }

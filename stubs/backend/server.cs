@@ -1,5 +1,6 @@
 // Stand-in for the app's web services (not the real server): an in-memory HTTP server on 127.0.0.1.
-// A request for https://HOST/PATH?QUERY arrives as http://127.0.0.1:PORT/HOST/PATH?QUERY.
+// A request for https://HOST/PATH?QUERY arrives as http://127.0.0.1:PORT/HOST/PATH?QUERY; a password
+// comes in a posted form, never in the query.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -100,6 +101,7 @@ public class server
 			int q = raw.IndexOf('?');
 			string path = (q < 0 ? raw : raw.Substring(0, q)).TrimStart('/');
 			query args = parse(q < 0 ? "" : raw.Substring(q + 1));
+			query form = parse(new StreamReader(ctx.Request.InputStream).ReadToEnd());
 			byte[] body; string type = "text/plain; charset=utf-8"; int status = 200;
 			if (path.EndsWith(".png", StringComparison.OrdinalIgnoreCase) && (path.StartsWith("media.example/images/") || path.StartsWith("cdn.example/101fitnessrecipes/"))
 				|| path.StartsWith("graph.facebook.com/") && path.EndsWith("/picture") && path.Split('/').Length == 3)
@@ -109,7 +111,7 @@ public class server
 			else
 			{
 				string text;
-				lock (sync) text = answer(path, args);
+				lock (sync) text = answer(path, args, form);
 				if (text == null) { text = "not found"; status = 404; }
 				body = Encoding.UTF8.GetBytes(text);
 			}
@@ -123,7 +125,7 @@ public class server
 	}
 
 	// Text answers; null means unknown path (404). Called under the lock.
-	string answer(string path, query a)
+	string answer(string path, query a, query form)
 	{
 		const string b = "backend.example/101fitness/2_2/";
 		switch (path)
@@ -134,7 +136,7 @@ public class server
 				if (a["pseudo"].Trim() == "") return "-2";
 				if (email != "0" && byemail(email) != null) return "-1";
 				account n = create(a, email);
-				n.pass = a["pass"];
+				n.pass = form["pass"];
 				return str(n.id);
 			}
 			case b + "101registerviafb2_2.php":
@@ -154,7 +156,7 @@ public class server
 			case b + "101fitnesslogin2_3.php":
 			{
 				account f = byemail(a["email"].Trim());
-				if (f == null || f.pass == null || f.pass != a["pass"]) return "0";
+				if (f == null || f.pass == null || f.pass != form["pass"]) return "0";
 				return string.Join("&", str(f.id), f.pro ? "1" : "0", f.pseudo, str(f.coef), str(round(f.weight)), str(round(f.height)),
 					str(f.age), str(points(f)), str(f.weighttarget), history(f));
 			}

@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using I2.Loc;
 using TMPro;
+using System.Globalization;
 
 public class managegopro : MonoBehaviour {
 
@@ -126,13 +127,13 @@ public class managegopro : MonoBehaviour {
         string strnumber12months = System.Text.RegularExpressions.Regex.Replace(price12months, "[^0-9.,]", string.Empty);
         string symbol12months = price12months.Replace(strnumber12months, string.Empty);
 
-        float f1month = float.Parse(strnumber1month);
+        float f1month = float.Parse(strnumber1month, CultureInfo.InvariantCulture);
         f1month *= 0.23f;
 
-        float f3months = float.Parse(strnumber3months);
+        float f3months = float.Parse(strnumber3months, CultureInfo.InvariantCulture);
         f3months /= 13.043478f;
 
-        float f12months = float.Parse(strnumber12months);
+        float f12months = float.Parse(strnumber12months, CultureInfo.InvariantCulture);
         f12months /= 52.173912f;
 
         string strpricepermonth1 = symbol1month + f1month.ToString("F2");

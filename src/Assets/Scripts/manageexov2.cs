@@ -730,12 +730,15 @@ public class manageexov2 : MonoBehaviour {
 			{
 				showdebug("Image " + exoslct.img + " exist");
 			}
-			byte[] bytes = File.ReadAllBytes(Application.persistentDataPath + "/img" + exoslct.img);
-			Texture2D textureload = new Texture2D(1,1);
-			textureload.LoadImage(bytes);
+			if (File.Exists(Application.persistentDataPath + "/img" + exoslct.img))
+			{
+				byte[] bytes = File.ReadAllBytes(Application.persistentDataPath + "/img" + exoslct.img);
+				Texture2D textureload = new Texture2D(1,1);
+				textureload.LoadImage(bytes);
 
-			objexos[i].GetComponent<manageexoentryv2>().imgposition.sprite =  Sprite.Create(textureload,new Rect(0, 0, textureload.width, textureload.height), Vector2.zero);
-			bimgloaded[i] = true;
+				objexos[i].GetComponent<manageexoentryv2>().imgposition.sprite =  Sprite.Create(textureload,new Rect(0, 0, textureload.width, textureload.height), Vector2.zero);
+				bimgloaded[i] = true;
+			}
 
 			// video short
 			string strURL = exoslct.video10sec;
@@ -853,12 +856,15 @@ public class manageexov2 : MonoBehaviour {
 			{
 				showdebug("Reload Image " + exoslct.img + " exist");
 			}
-			byte[] bytes = File.ReadAllBytes(Application.persistentDataPath + "/img" + exoslct.img);
-			Texture2D textureload = new Texture2D(1,1);
-			textureload.LoadImage(bytes);
+			if (File.Exists(Application.persistentDataPath + "/img" + exoslct.img))
+			{
+				byte[] bytes = File.ReadAllBytes(Application.persistentDataPath + "/img" + exoslct.img);
+				Texture2D textureload = new Texture2D(1,1);
+				textureload.LoadImage(bytes);
 			
-			objexos[val].GetComponent<manageexoentryv2>().imgposition.sprite =  Sprite.Create(textureload,new Rect(0, 0, textureload.width, textureload.height), Vector2.zero);
-			bimgloaded[val] = true;
+				objexos[val].GetComponent<manageexoentryv2>().imgposition.sprite =  Sprite.Create(textureload,new Rect(0, 0, textureload.width, textureload.height), Vector2.zero);
+				bimgloaded[val] = true;
+			}
 		}
 	}
 

@@ -128,8 +128,8 @@ public class managesettinginapp : MonoBehaviour {
 			PlayerPrefs.SetInt("101fitnessnotif",0);
 		}
 
-		int newhours=int.Parse(GameObject.Find("InputFieldhours").GetComponent<InputField>().text);
-		int newmin=int.Parse(GameObject.Find("InputFieldminutes").GetComponent<InputField>().text);
+		int newhours=int.TryParse(GameObject.Find("InputFieldhours").GetComponent<InputField>().text,out int parsedhours)?parsedhours:-1;
+		int newmin=int.TryParse(GameObject.Find("InputFieldminutes").GetComponent<InputField>().text,out int parsedmin)?parsedmin:-1;
 		if(newhours>=0 && newhours<24)
 		{
 			PlayerPrefs.SetInt("101fitnessnotifhours",newhours);

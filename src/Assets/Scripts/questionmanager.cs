@@ -115,6 +115,7 @@ public class questionmanager : MonoBehaviour {
 		string url="https://backend.example/101fitness/2_2/answerquestion.php?playerid="+playerid+"&question="+WWW.EscapeURL(tmpquestion.text)+"&answer="+WWW.EscapeURL(str);
 		WWW www=new WWW(url);
 
+		ftimeendedit=0f;
 		clickclose();
 	}
 }

@@ -70,7 +70,7 @@ public class managechangeuserinfo : MonoBehaviour {
 
     public void changeage(string strage)
     {
-        int intage = int.Parse(strage);
+        int.TryParse(strage, out int intage);
 
         if(intage>12 && intage < 100)
         {
@@ -82,7 +82,7 @@ public class managechangeuserinfo : MonoBehaviour {
 
     public void changeheight(string strheight)
     {
-        int intheight = int.Parse(strheight);
+        int.TryParse(strheight, out int intheight);
 
         if (intheight > 49 && intheight < 250)
         {
@@ -95,7 +95,7 @@ public class managechangeuserinfo : MonoBehaviour {
 
     public void changeweight(string strweight)
     {
-        int intweight = int.Parse(strweight);
+        int.TryParse(strweight, out int intweight);
         if (intweight > 49 && intweight < 250)
         {
             weight = intweight;
@@ -172,9 +172,9 @@ public class managechangeuserinfo : MonoBehaviour {
 
     public void gosave()
     {
-        int newage = int.Parse(inputage.text);
-        float newweight = float.Parse(inputweight.text);
-        float newheight = float.Parse(inputheight.text);
+        int newage = int.TryParse(inputage.text, out int parsedage) ? parsedage : age;
+        float newweight = float.TryParse(inputweight.text, out float parsedweight) ? parsedweight : weight;
+        float newheight = float.TryParse(inputheight.text, out float parsedheight) ? parsedheight : height;
 
         Debug.Log("Save height " + newheight + " / " + newweight);
 
@@ -224,7 +224,7 @@ public class managechangeuserinfo : MonoBehaviour {
         }
         string str1 = PlayerPrefs.GetInt("101fitnessidplayer").ToString();
 
-        string url = "https://api.backend.example/101fitness/2_2/101fitnessupdateinfo2_2.php?id=" + str1 + "&weight=" + newweight.ToString() + "&height=" + newheight.ToString() + "&age=" + newage.ToString();
+        string url = "https://api.backend.example/101fitness/2_2/101fitnessupdateinfo2_2.php?id=" + str1 + "&weight=" + newweight.ToString(System.Globalization.CultureInfo.InvariantCulture) + "&height=" + newheight.ToString(System.Globalization.CultureInfo.InvariantCulture) + "&age=" + newage.ToString();
 
         objsettings.GetComponent<managesetting>().goupdateuserinfo(url);
 

@@ -76,9 +76,11 @@ public class manageregisterformv2 : MonoBehaviour
 	public void clicknextstep1()
 	{
 		btn1.interactable=false;
-		iage=int.Parse(fieldage.text);
-		fweight=float.Parse(fieldweight.text);
-		fheight = float.Parse(fieldheight.text);
+		if (!int.TryParse(fieldage.text, out iage) || !float.TryParse(fieldweight.text, out fweight) || !float.TryParse(fieldheight.text, out fheight))
+		{
+			btn1.interactable=true;
+			return;
+		}
 		panels[0].SetActive(false);
 		panels[1].SetActive(true);
 
@@ -119,7 +121,11 @@ public class manageregisterformv2 : MonoBehaviour
 	public void clicknextstep3()
 	{
 		btn3.interactable=false;
-		ftarget=float.Parse(fieldtarget.text);
+		if (!float.TryParse(fieldtarget.text, out ftarget))
+		{
+			btn3.interactable=true;
+			return;
+		}
 		panels[2].SetActive(false);
 		panels[3].SetActive(true);
 		//title

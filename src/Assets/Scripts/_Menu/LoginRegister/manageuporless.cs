@@ -34,7 +34,7 @@ public class manageuporless : MonoBehaviour, ISelectHandler {
         }
         else
         {
-            itemp = int.Parse(str);
+            int.TryParse(str, out itemp);
         }
         if (itemp <= imax && itemp >= imin)
         {
