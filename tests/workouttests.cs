@@ -86,12 +86,12 @@ public class workouttests : app
     public void a_session_starts_without_its_images_and_loads_them_once_the_server_answers()
     {
         guest();
-        string server = Engine.baseurl;
-        Engine.baseurl = "http://127.0.0.1:" + global::server.freeport();
+        string online = Engine.baseurl;
+        Engine.baseurl = "http://127.0.0.1:" + server.freeport();
         startsession(5000);
         Assert.False(shown("block"));
         Assert.Empty(Directory.GetFiles(data, "img*"));
-        Engine.baseurl = server;
+        Engine.baseurl = online;
         run("tap Canvassession(Clone) skipwarmup", "wait 1");
         Assert.NotEmpty(Directory.GetFiles(data, "img*"));
     }

@@ -1,6 +1,6 @@
 // Stand-in for the Facebook SDK (sign-in service): Init calls back; a login succeeds with the profile
-// that the setting Engine.facebook gives ("id,name,email", or "id,name" without an email), else it is cancelled; FB.API("/me...")
-// answers that profile.
+// that the setting Engine.facebook gives ("id,name,email", or "id,name" without an email), else it is
+// cancelled; FB.API("/me...") answers that profile.
 using System;
 using System.Collections.Generic;
 using UnityEngine;

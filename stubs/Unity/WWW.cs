@@ -1,5 +1,6 @@
-// Stand-in for UnityEngine.WWW and WWWForm: real HTTP (GET, or POST of a form). With the setting Engine.baseurl (FITNESS101_BASE), a request
-// for https://HOST/PATH?Q goes to BASE/HOST/PATH?Q. A frame does not start while a request is in flight.
+// Stand-in for UnityEngine.WWW and WWWForm: real HTTP (GET, or POST of a form). With the setting
+// Engine.baseurl (FITNESS101_BASE), a request for https://HOST/PATH?Q goes to BASE/HOST/PATH?Q.
+// A frame does not start while a request is in flight.
 using System;
 using System.Collections.Generic;
 using System.Net;
