@@ -121,7 +121,7 @@ public class workouttests : app
         run("tap Canvassession(Clone) askquit", "tap Canvassession(Clone) quitsession", "wait 1");
         Assert.Equal(1f, Time.timeScale);
         Assert.False(shown("Canvassession(Clone)"));
-        Assert.False(PlayerPrefs.HasKey("obrolixbackupsessionid"));
+        Assert.False(PlayerPrefs.HasKey("101fitnessbackupsessionid"));
         startsession(5000);
         Assert.Equal(0f, exercise(0).timetot);
     }

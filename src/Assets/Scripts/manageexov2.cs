@@ -75,9 +75,9 @@ public class manageexov2 : MonoBehaviour {
 		if (val==-1)
 		{
 			isbackupedup = true;
-			val = PlayerPrefs.GetInt("obrolixbackupsessionid");
-			trackersession = PlayerPrefs.GetInt("obrolixbackuptrackersession");
-			if (PlayerPrefs.GetInt("obrolixbackupsessionisprogram")==1) {
+			val = PlayerPrefs.GetInt("101fitnessbackupsessionid");
+			trackersession = PlayerPrefs.GetInt("101fitnessbackuptrackersession");
+			if (PlayerPrefs.GetInt("101fitnessbackupsessionisprogram")==1) {
 				isprogram2 = true;
 			}
 			else {
@@ -86,7 +86,7 @@ public class manageexov2 : MonoBehaviour {
 		}
 		else
 		{
-			PlayerPrefs.SetFloat("obrolixcoef",fcoef);
+			PlayerPrefs.SetFloat("101fitnesscoef",fcoef);
 			StartCoroutine(trackerstart(val));
 
 			deletekeybackup();
@@ -95,12 +95,12 @@ public class manageexov2 : MonoBehaviour {
 
 		this.isprogram = isprogram2;
 		programnumber = val;
-		PlayerPrefs.SetInt("obrolixbackupsessionid",val);
+		PlayerPrefs.SetInt("101fitnessbackupsessionid",val);
 		if (isprogram2) {
-			PlayerPrefs.SetInt("obrolixbackupsessionisprogram",1);
+			PlayerPrefs.SetInt("101fitnessbackupsessionisprogram",1);
 		}
 		else {
-			PlayerPrefs.SetInt("obrolixbackupsessionisprogram",0);
+			PlayerPrefs.SetInt("101fitnessbackupsessionisprogram",0);
 		}
 
 
@@ -254,7 +254,7 @@ public class manageexov2 : MonoBehaviour {
 			audiopaused = true;
 			clickplaypause();
 			if (isbackupedup == true) {
-				timestart = Time.time - PlayerPrefs.GetInt("obrolixbackupsessiontime");
+				timestart = Time.time - PlayerPrefs.GetInt("101fitnessbackupsessiontime");
 			}
 			else {
 				timestart = Time.time;
@@ -481,7 +481,7 @@ public class manageexov2 : MonoBehaviour {
 			trackersession = int.Parse(www.text);
 			Debug.Log("Tracker session : " + www.text);
 		}
-		PlayerPrefs.SetInt("obrolixbackuptrackersession",trackersession);
+		PlayerPrefs.SetInt("101fitnessbackuptrackersession",trackersession);
 	}
 
 	IEnumerator trackermaj(int val)
@@ -506,15 +506,15 @@ public class manageexov2 : MonoBehaviour {
 
 	void savesession()
 	{
-		PlayerPrefs.SetInt("obrolixbackupsessiontime",diffsec);
+		PlayerPrefs.SetInt("101fitnessbackupsessiontime",diffsec);
 	}
 
 	void deletekeybackup()
 	{
-		PlayerPrefs.DeleteKey("obrolixbackupsessionid");
-		PlayerPrefs.DeleteKey("obrolixbackupsessionisprogram");
-		PlayerPrefs.DeleteKey("obrolixbackupsessiontime");
-		PlayerPrefs.DeleteKey("obrolixbackuptrackersession");
+		PlayerPrefs.DeleteKey("101fitnessbackupsessionid");
+		PlayerPrefs.DeleteKey("101fitnessbackupsessionisprogram");
+		PlayerPrefs.DeleteKey("101fitnessbackupsessiontime");
+		PlayerPrefs.DeleteKey("101fitnessbackuptrackersession");
 		for (i=0;i<100;i++) {
 			PlayerPrefs.DeleteKey("101fitnesssavetimeid"+i);
 		}

@@ -46,7 +46,7 @@ public class menumanager : MonoBehaviour {
 
 	void Start () {
 		changetab(0);
-		if (PlayerPrefs.HasKey("obrolixbackupsessionid"))
+		if (PlayerPrefs.HasKey("101fitnessbackupsessionid"))
 		{
 			GameObject objsession = Instantiate(prefabsession);
 			objsession.GetComponent<manageexov2>().loadsession(-1, false, PlayerPrefs.GetFloat("101fitnesscoef"));
