@@ -86,7 +86,7 @@ public class managesearchcalorie : MonoBehaviour
                 for (i = 0; i < splitResult.Length; i++)
                 {
                     string[] entryresult = splitResult[i].Split('}');
-                    GameObject newnutrition = Instantiate(objprefab) as GameObject;
+                    GameObject newnutrition = Instantiate(objprefab);
                     newnutrition.transform.SetParent(objparent.transform);
                     newnutrition.GetComponent<RectTransform>().localScale = v3size;
                     newnutrition.GetComponent<entrycalorieinfo>().showinfo(entryresult[0], entryresult[1]);
@@ -98,7 +98,7 @@ public class managesearchcalorie : MonoBehaviour
     void resultisempty()
     {
         LocalizedString _MyLocalizedString = "nutrition/empty";
-        GameObject newentry = Instantiate(objprefab) as GameObject;
+        GameObject newentry = Instantiate(objprefab);
         newentry.transform.SetParent(objparent.transform);
         newentry.GetComponent<RectTransform>().localScale = v3size;
         newentry.GetComponent<entrycalorieinfo>().showinfo(_MyLocalizedString, string.Empty);
@@ -109,7 +109,7 @@ public class managesearchcalorie : MonoBehaviour
     void error()
     {
         LocalizedString _MyLocalizedString = "nutrition/error";
-        GameObject newentry = Instantiate(objprefab) as GameObject;
+        GameObject newentry = Instantiate(objprefab);
         newentry.transform.SetParent(objparent.transform);
         newentry.GetComponent<RectTransform>().localScale = v3size;
         newentry.GetComponent<entrycalorieinfo>().showinfo(_MyLocalizedString, string.Empty);

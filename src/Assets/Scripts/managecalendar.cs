@@ -46,9 +46,9 @@ public class managecalendar : MonoBehaviour {
     void setupcal()
     {
         curentdate = DateTime.Now.AddMonths(monthdecal);
-        currentday = int.Parse(curentdate.Day.ToString());
-        currentmonth = int.Parse(curentdate.Month.ToString());
-        currentyear = int.Parse(curentdate.Year.ToString());
+        currentday = curentdate.Day;
+        currentmonth = curentdate.Month;
+        currentyear = curentdate.Year;
         tmpmonth.text = LocalizationManager.GetTranslation("calendar/month" + currentmonth.ToString());
         tmpyear.text = currentyear.ToString();
         if (currentmonth> 1) {

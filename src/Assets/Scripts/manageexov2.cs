@@ -45,7 +45,7 @@ public class manageexov2 : MonoBehaviour {
 		sound = PlayerPrefs.GetInt("101fitnesssound") != 1;
 		clicksound();
 		started = false;
-		Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 	}
 
 	void Update () 
@@ -238,7 +238,7 @@ public class manageexov2 : MonoBehaviour {
 	{
 		yield return new WaitForSeconds(0.1f);
 		Vector3 debugv3;
-		debugv3 = (Vector3)parentposition.GetComponent<RectTransform>().anchoredPosition;
+		debugv3 = parentposition.GetComponent<RectTransform>().anchoredPosition;
 		float bennersizey = rectbanner.sizeDelta.y;
 		debugv3.y = -2389f + (bennersizey/2);
 		parentposition.GetComponent<RectTransform>().anchoredPosition = debugv3;
@@ -310,7 +310,7 @@ public class manageexov2 : MonoBehaviour {
 
 	public void gameover(){
 
-		Screen.sleepTimeout = (int)SleepTimeout.SystemSetting;
+		Screen.sleepTimeout = SleepTimeout.SystemSetting;
 
 		Debug.Log("GAME OVER");
 		audio.mute = true;

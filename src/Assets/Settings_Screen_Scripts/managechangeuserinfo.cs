@@ -128,8 +128,6 @@ public class managechangeuserinfo : MonoBehaviour {
         cm /= 100;
         cm = cm * cm;
 
-        float weightf = weight;
-
         cm = weight / cm;
 
         tmpbmi.text = cm.ToString("F1");

@@ -94,8 +94,6 @@ public class managenutri : MonoBehaviour {
         LocalizedString strloc = "nutrition/ingredients";
         tmpingredient.text = "<b>" + (string)strloc + " : </b>\n\n" + currentrecipe.ingredient.Replace("}n", "\n");
 
-        strloc = "lg";
-        string strlg = strloc;
         tmpcal.text = currentrecipe.calorie;
         if (PlayerPrefs.HasKey("101fitnessnutrisaverecipe" + currentrecipe.title))
         {

@@ -20,7 +20,6 @@ public class listexo : MonoBehaviour {
 	public recipe[] listrecipes;
 	private int nbrexo = 105;
     private int nbrsessionold = 230;
-    private int nbrsession = 230;
     private int i;
 	private int lg;
 	public float fratiocanvasw;
@@ -2518,19 +2517,19 @@ public class listexo : MonoBehaviour {
 	private void loadrecipe(){
 		listrecipes = new recipe[120];
 
-		string[] textn = I2.Loc.LocalizationManager.GetTermTranslation("nutrition/recipe/title").ToString().Split('$');
+		string[] textn = I2.Loc.LocalizationManager.GetTermTranslation("nutrition/recipe/title").Split('$');
 
-		string[] descriptrecipe = I2.Loc.LocalizationManager.GetTermTranslation("nutrition/recipe/description").ToString().Split('$');
+		string[] descriptrecipe = I2.Loc.LocalizationManager.GetTermTranslation("nutrition/recipe/description").Split('$');
 
-		string[] ingredretpe = I2.Loc.LocalizationManager.GetTermTranslation("nutrition/recipe/ingredient").ToString().Split('$');
+		string[] ingredretpe = I2.Loc.LocalizationManager.GetTermTranslation("nutrition/recipe/ingredient").Split('$');
 
-		string[] outilr = I2.Loc.LocalizationManager.GetTermTranslation("nutrition/recipe/outil").ToString().Split('$');
+		string[] outilr = I2.Loc.LocalizationManager.GetTermTranslation("nutrition/recipe/outil").Split('$');
 
-		string[] timrecipe = I2.Loc.LocalizationManager.GetTermTranslation("nutrition/recipe/time").ToString().Split('$');
-		string[] peoplerecipe = I2.Loc.LocalizationManager.GetTermTranslation("nutrition/recipe/people").ToString().Split('$');
-		string[] typerecipe = I2.Loc.LocalizationManager.GetTermTranslation("nutrition/recipe/type").ToString().Split('$');
-		string[] imagere = I2.Loc.LocalizationManager.GetTermTranslation("nutrition/recipe/image").ToString().Split('$');
-		string[] freere = I2.Loc.LocalizationManager.GetTermTranslation("nutrition/recipe/free").ToString().Split('$');
+		string[] timrecipe = I2.Loc.LocalizationManager.GetTermTranslation("nutrition/recipe/time").Split('$');
+		string[] peoplerecipe = I2.Loc.LocalizationManager.GetTermTranslation("nutrition/recipe/people").Split('$');
+		string[] typerecipe = I2.Loc.LocalizationManager.GetTermTranslation("nutrition/recipe/type").Split('$');
+		string[] imagere = I2.Loc.LocalizationManager.GetTermTranslation("nutrition/recipe/image").Split('$');
+		string[] freere = I2.Loc.LocalizationManager.GetTermTranslation("nutrition/recipe/free").Split('$');
 
 
 		string transl = I2.Loc.LocalizationManager.GetTermTranslation ("nutrition/recipe/steps");
@@ -2540,7 +2539,7 @@ public class listexo : MonoBehaviour {
 			transl += I2.Loc.LocalizationManager.GetTermTranslation ("nutrition/recipe/steps2");
 		}
 		string[] realstep = transl.Split('#');
-		string[] calorf = I2.Loc.LocalizationManager.GetTermTranslation("nutrition/recipe/calorie").ToString().Split('$');
+		string[] calorf = I2.Loc.LocalizationManager.GetTermTranslation("nutrition/recipe/calorie").Split('$');
 
 		for (i=0;i<listrecipes.Length;i++) {
 			listrecipes [i] = new recipe ();

@@ -153,7 +153,6 @@ public class manageregisterformv2 : MonoBehaviour
 	private void getcoef()
 	{
 		float fcoefplayer=1;
-		float fweight=this.fweight;
 		if (fweight>120)
 		{
 			fcoefplayer*=0.7f;
@@ -164,7 +163,6 @@ public class manageregisterformv2 : MonoBehaviour
 		}
 
 
-		int iage=this.iage;
 		if (iage>60)
 		{
 			fcoefplayer*=0.5f;
@@ -175,7 +173,6 @@ public class manageregisterformv2 : MonoBehaviour
 		}
 
 
-		int ilevel=this.ilevel;
 		if (ilevel == 0)
 		{
 			fcoefplayer *= 0.85f;

@@ -89,7 +89,6 @@ public class manaemyprogram : MonoBehaviour
         string[] strs = PlayerPrefs.GetString("101fitnesscreatemyworkoutexo" + val.ToString()).Split(',');
 
 
-        listexo.exercice[] lexos = GameObject.Find("listsport").GetComponent<listexo>().listexercices;
         for (j = 0; j < 4; j++)
         {
             int[] ilistid1 = new int[0];
@@ -126,7 +125,6 @@ public class manaemyprogram : MonoBehaviour
         iid = getnextid();
         inputnamemyworkout.text = "My workout";
 
-        listexo.exercice[] lexos = GameObject.Find("listsport").GetComponent<listexo>().listexercices;
         for (j = 0; j < 4; j++)
         {
             int[] ilistid1 = new int[0];
