@@ -156,7 +156,7 @@ public class manageexov2 : MonoBehaviour {
 		objexos = new GameObject[ilengthsession];
 		bimgloaded = new bool[ilengthsession];
 
-		if (slct.id>=40000 && slct.id<50000) 
+		if (ischallenge) 
 		{
 			iBreaks = new int[7];
 			for (i=0;i<iBreaks.Length;i++) {

@@ -498,7 +498,7 @@ public class listexo : MonoBehaviour {
 		string text1 = I2.Loc.LocalizationManager.GetTermTranslation ("program/1");
 		string text2 = I2.Loc.LocalizationManager.GetTermTranslation ("program/2");
 		string text3 = I2.Loc.LocalizationManager.GetTermTranslation ("program/3");
-		for (i = 0; i < 75; i++) {
+		for (i = 0; i < listsessionprog0.Length; i++) {
 			listsessionprog0[i] = new sessions();
 			listsessionprog1[i] = new sessions();
 			listsessionprog2[i] = new sessions();
@@ -512,7 +512,7 @@ public class listexo : MonoBehaviour {
 			listsessionprog2[i].img = "gainmuscles";
 			listsessionprog2[i].id = 30000+i;
 		}
-		for (i = 0; i < 28; i++) {
+		for (i = 0; i < listsessionprog3.Length; i++) {
 			listsessionprog3[i] = new sessions();
 			listsessionprog3[i].title = text3 + " " + (i+1).ToString () ;
 			listsessionprog3[i].img = "hiitcardio";
@@ -1302,7 +1302,7 @@ public class listexo : MonoBehaviour {
 		listsessionworkout1 = new sessions[10];
 		listsessionworkout2 = new sessions[10];
 		listsessionworkout3 = new sessions[10];
-		for (i = 0; i < 10; i++) {
+		for (i = 0; i < listsessionworkout0.Length; i++) {
 			listsessionworkout0[i] = new sessions();
 			listsessionworkout1[i] = new sessions();
 			listsessionworkout2[i] = new sessions();
