@@ -13,7 +13,7 @@ namespace Facebook.Unity.Example
 	public class loginscreen : MonoBehaviour
 	{
 
-		private static bool IsAuntificated = false;
+		private static bool IsAuthenticated = false;
 		private static bool IsUserInfoLoaded = false;
 
 		private bool isregisterfb = false;
@@ -92,7 +92,7 @@ namespace Facebook.Unity.Example
 
 				if (strs[1] != "0") {
 
-					deleallhistory ();
+					deleteallhistory ();
 
 					strs = strs [1].Split ("#" [0]);
 
@@ -121,7 +121,7 @@ namespace Facebook.Unity.Example
 
 
 	
-		void deleallhistory(){
+		void deleteallhistory(){
 		
 			for (i = 0; i < 400; i++) {
 
@@ -142,30 +142,30 @@ namespace Facebook.Unity.Example
 			
 
 			string toserver = string.Empty;
-			bool left = true;
+			bool isfirst = true;
 			for (i = 0; i < 400; i++) {
 			
 				if (PlayerPrefs.HasKey ("101fitness_history_" + i.ToString ())) {
 
 				
 
-					string sting = PlayerPrefs.GetString ("101fitness_history_" + i.ToString ());
-					string[] strg = sting.Split ("&" [0]);
+					string strentry = PlayerPrefs.GetString ("101fitness_history_" + i.ToString ());
+					string[] strparts = strentry.Split ("&" [0]);
 
-					int rank = int.Parse (strg [0]);
+					int rank = int.Parse (strparts [0]);
 					if (rank > 1000) {
-						string replace = sting.Replace (strg [0], (rank - 1).ToString ());
+						string replace = strentry.Replace (strparts [0], (rank - 1).ToString ());
 						PlayerPrefs.SetString ("101fitness_history_" + i.ToString (), replace);
 					}
 
 
-					if (left) {
+					if (isfirst) {
 						toserver = PlayerPrefs.GetString ("101fitness_history_" + i.ToString ());
 					} else {
 						toserver = toserver + "#" + PlayerPrefs.GetString ("101fitness_history_" + i.ToString ());
 					}
 
-					left = false;
+					isfirst = false;
 
 
 
@@ -464,7 +464,7 @@ namespace Facebook.Unity.Example
 
 			if (FB.IsLoggedIn) {
 
-				IsAuntificated = true;
+				IsAuthenticated = true;
 
 
 

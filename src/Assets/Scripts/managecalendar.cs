@@ -69,9 +69,9 @@ public class managecalendar : MonoBehaviour {
 
         for (i=0;i< decalprev; i++)
         {
-            GameObject instenjoy = Instantiate(objempty);
-            instenjoy.transform.SetParent(objparent.transform);
-            instenjoy.GetComponent<RectTransform>().localScale = new Vector3(1f, 1f, 1f);
+            GameObject instempty = Instantiate(objempty);
+            instempty.transform.SetParent(objparent.transform);
+            instempty.GetComponent<RectTransform>().localScale = new Vector3(1f, 1f, 1f);
 
         }
 

@@ -237,11 +237,11 @@ public class manageexov2 : MonoBehaviour {
 	IEnumerator waitandreplacecontent()
 	{
 		yield return new WaitForSeconds(0.1f);
-		Vector3 debugv3;
-		debugv3 = parentposition.GetComponent<RectTransform>().anchoredPosition;
-		float bennersizey = rectbanner.sizeDelta.y;
-		debugv3.y = -2389f + (bennersizey/2);
-		parentposition.GetComponent<RectTransform>().anchoredPosition = debugv3;
+		Vector3 v3pos;
+		v3pos = parentposition.GetComponent<RectTransform>().anchoredPosition;
+		float bannersizey = rectbanner.sizeDelta.y;
+		v3pos.y = -2389f + (bannersizey/2);
+		parentposition.GetComponent<RectTransform>().anchoredPosition = v3pos;
 	}
 
 

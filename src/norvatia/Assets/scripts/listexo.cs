@@ -2517,43 +2517,43 @@ public class listexo : MonoBehaviour {
 	private void loadrecipe(){
 		listrecipes = new recipe[120];
 
-		string[] textn = I2.Loc.LocalizationManager.GetTermTranslation("nutrition/recipe/title").Split('$');
+		string[] titlerecipe = I2.Loc.LocalizationManager.GetTermTranslation("nutrition/recipe/title").Split('$');
 
-		string[] descriptrecipe = I2.Loc.LocalizationManager.GetTermTranslation("nutrition/recipe/description").Split('$');
+		string[] descriptionrecipe = I2.Loc.LocalizationManager.GetTermTranslation("nutrition/recipe/description").Split('$');
 
-		string[] ingredretpe = I2.Loc.LocalizationManager.GetTermTranslation("nutrition/recipe/ingredient").Split('$');
+		string[] ingredientrecipe = I2.Loc.LocalizationManager.GetTermTranslation("nutrition/recipe/ingredient").Split('$');
 
-		string[] outilr = I2.Loc.LocalizationManager.GetTermTranslation("nutrition/recipe/outil").Split('$');
+		string[] outilrecipe = I2.Loc.LocalizationManager.GetTermTranslation("nutrition/recipe/outil").Split('$');
 
-		string[] timrecipe = I2.Loc.LocalizationManager.GetTermTranslation("nutrition/recipe/time").Split('$');
+		string[] timerecipe = I2.Loc.LocalizationManager.GetTermTranslation("nutrition/recipe/time").Split('$');
 		string[] peoplerecipe = I2.Loc.LocalizationManager.GetTermTranslation("nutrition/recipe/people").Split('$');
 		string[] typerecipe = I2.Loc.LocalizationManager.GetTermTranslation("nutrition/recipe/type").Split('$');
-		string[] imagere = I2.Loc.LocalizationManager.GetTermTranslation("nutrition/recipe/image").Split('$');
-		string[] freere = I2.Loc.LocalizationManager.GetTermTranslation("nutrition/recipe/free").Split('$');
+		string[] imagerecipe = I2.Loc.LocalizationManager.GetTermTranslation("nutrition/recipe/image").Split('$');
+		string[] freerecipe = I2.Loc.LocalizationManager.GetTermTranslation("nutrition/recipe/free").Split('$');
 
 
-		string transl = I2.Loc.LocalizationManager.GetTermTranslation ("nutrition/recipe/steps");
+		string allsteps = I2.Loc.LocalizationManager.GetTermTranslation ("nutrition/recipe/steps");
 
 		if (I2.Loc.LocalizationManager.GetTermTranslation ("nutrition/recipe/steps2")!=string.Empty){
 
-			transl += I2.Loc.LocalizationManager.GetTermTranslation ("nutrition/recipe/steps2");
+			allsteps += I2.Loc.LocalizationManager.GetTermTranslation ("nutrition/recipe/steps2");
 		}
-		string[] realstep = transl.Split('#');
-		string[] calorf = I2.Loc.LocalizationManager.GetTermTranslation("nutrition/recipe/calorie").Split('$');
+		string[] steprecipe = allsteps.Split('#');
+		string[] calorierecipe = I2.Loc.LocalizationManager.GetTermTranslation("nutrition/recipe/calorie").Split('$');
 
 		for (i=0;i<listrecipes.Length;i++) {
 			listrecipes [i] = new recipe ();
-			listrecipes [i].title = textn [i];
-			listrecipes[i].description= descriptrecipe[i];
-			listrecipes[i].ingredient= ingredretpe[i];
-			listrecipes[i].outil= outilr[i];
-			listrecipes[i].time= int.Parse(timrecipe[i]);
+			listrecipes [i].title = titlerecipe [i];
+			listrecipes[i].description= descriptionrecipe[i];
+			listrecipes[i].ingredient= ingredientrecipe[i];
+			listrecipes[i].outil= outilrecipe[i];
+			listrecipes[i].time= int.Parse(timerecipe[i]);
 			listrecipes[i].people = int.Parse(peoplerecipe[i]);
 			listrecipes[i].type= int.Parse(typerecipe[i]);
-			listrecipes[i].image= imagere[i];
-			listrecipes[i].free = freere[i];
-			listrecipes[i].steps = realstep [i];
-			listrecipes[i].calorie= calorf[i];
+			listrecipes[i].image= imagerecipe[i];
+			listrecipes[i].free = freerecipe[i];
+			listrecipes[i].steps = steprecipe [i];
+			listrecipes[i].calorie= calorierecipe[i];
 		}
 	}
 	private void backuphistoriqueversion2(){

@@ -91,23 +91,23 @@ public class manaemyprogram : MonoBehaviour
 
         for (j = 0; j < 4; j++)
         {
-            int[] ilistid1 = new int[0];
-            if (j == 0) { ilistid1 = ilistid0; }
-            if (j == 1) { ilistid1 = this.ilistid1; }
-            if (j == 2) { ilistid1 = ilistid2; }
-            if (j == 3) { ilistid1 = ilistid3; }
+            int[] ilistid = new int[0];
+            if (j == 0) { ilistid = ilistid0; }
+            if (j == 1) { ilistid = ilistid1; }
+            if (j == 2) { ilistid = ilistid2; }
+            if (j == 3) { ilistid = ilistid3; }
 
-            for (i = 0; i < ilistid1.Length; i++)
+            for (i = 0; i < ilistid.Length; i++)
             {
 
                 GameObject objlastentry = Instantiate(objprefabexo);
                 objlastentry.transform.SetParent(objparentslist[j].transform);
                 objlastentry.GetComponent<RectTransform>().localScale = new Vector3(1f, 1f, 1f);
-                objlastentry.GetComponent<managecreateentryexo>().setupentry(ilistid1[i]);
+                objlastentry.GetComponent<managecreateentryexo>().setupentry(ilistid[i]);
                 bool bistogon = false;
                 for (int kk = 0; kk < strs.Length; kk++)
                 {
-                    if (int.Parse(strs[kk]) == ilistid1[i]) { bistogon = true; }
+                    if (int.Parse(strs[kk]) == ilistid[i]) { bistogon = true; }
                 }
                 objlastentry.GetComponent<managecreateentryexo>().tog.isOn = bistogon;
             }
@@ -127,19 +127,19 @@ public class manaemyprogram : MonoBehaviour
 
         for (j = 0; j < 4; j++)
         {
-            int[] ilistid1 = new int[0];
-            if (j == 0) { ilistid1 = ilistid0; }
-            if (j == 1) { ilistid1 = this.ilistid1; }
-            if (j == 2) { ilistid1 = ilistid2; }
-            if (j == 3) { ilistid1 = ilistid3; }
+            int[] ilistid = new int[0];
+            if (j == 0) { ilistid = ilistid0; }
+            if (j == 1) { ilistid = ilistid1; }
+            if (j == 2) { ilistid = ilistid2; }
+            if (j == 3) { ilistid = ilistid3; }
 
-            for (i = 0; i < ilistid1.Length; i++)
+            for (i = 0; i < ilistid.Length; i++)
             {
 
                 GameObject objlastentry = Instantiate(objprefabexo);
                 objlastentry.transform.SetParent(objparentslist[j].transform);
                 objlastentry.GetComponent<RectTransform>().localScale = new Vector3(1f, 1f, 1f);
-                objlastentry.GetComponent<managecreateentryexo>().setupentry(ilistid1[i]);
+                objlastentry.GetComponent<managecreateentryexo>().setupentry(ilistid[i]);
             }
         }
         StartCoroutine(waitanddecalscollview());

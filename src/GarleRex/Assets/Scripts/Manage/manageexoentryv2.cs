@@ -33,7 +33,7 @@ public class manageexoentryv2 : MonoBehaviour
 
     bool bHiit;
 
-    public void  setupposition(int id2, int val, manageexov2 manager2, bool iscoef,bool bHiit2)
+    public void  setupposition(int id2, int val, manageexov2 manager2, bool nocoef,bool bHiit2)
     {
         bHiit = bHiit2;
         id = id2;
@@ -54,7 +54,7 @@ public class manageexoentryv2 : MonoBehaviour
         else
         {
             timetodo = exe.times;
-            if (!iscoef)
+            if (!nocoef)
             {
                 float coef = PlayerPrefs.GetFloat("101fitnesscoef");
                 coef = coef * timetodo;
