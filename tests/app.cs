@@ -83,7 +83,7 @@ public abstract class app : IDisposable
 
     protected static server.account account(int id) { return backend.accounts.Find(a => a.id == id); }
 
-    // the profile wizard with its defaults (J2)
+    // the profile wizard with its defaults
     protected static void wizard()
     {
         run("tap panelregister clicksex true", "tap panelregister clicknextstep1", "tap panelregister clicklevel 1",

@@ -1,4 +1,4 @@
-// J15 recipes, J16 meal plan, J17 calorie search
+// recipes, meal plan, calorie search
 using System.IO;
 using System.Linq;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// J18 Go Pro and the store, J19 question, J20 rate-us and small screens
+// Go Pro and the store, question, rate-us and small screens
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Purchasing;

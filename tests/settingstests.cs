@@ -1,4 +1,4 @@
-// J10 calendar, J11 notifications, J12 settings, J14 user info and picture
+// calendar, notifications, settings, user info and picture
 using System;
 using System.IO;
 using System.Linq;

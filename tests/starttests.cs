@@ -1,4 +1,4 @@
-// J1 boot, J2 profile wizard, J3 accounts, J4 login, J13 language
+// boot, profile wizard, accounts, login, language
 using System;
 using System.Globalization;
 using System.Linq;

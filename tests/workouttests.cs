@@ -1,4 +1,4 @@
-// J5 browse, J6 session, J7 session over, J8 explanation, J9 my workouts
+// browse, session, session over, explanation, my workouts
 using System;
 using System.Collections.Generic;
 using System.Globalization;
