@@ -730,15 +730,7 @@ public class manageexov2 : MonoBehaviour {
 			{
 				showdebug("Image " + exoslct.img + " exist");
 			}
-			if (File.Exists(Application.persistentDataPath + "/img" + exoslct.img))
-			{
-				byte[] bytes = File.ReadAllBytes(Application.persistentDataPath + "/img" + exoslct.img);
-				Texture2D textureload = new Texture2D(1,1);
-				textureload.LoadImage(bytes);
-
-				objexos[i].GetComponent<manageexoentryv2>().imgposition.sprite =  Sprite.Create(textureload,new Rect(0, 0, textureload.width, textureload.height), Vector2.zero);
-				bimgloaded[i] = true;
-			}
+			showimage(i,exoslct.img);
 
 			// video short
 			string strURL = exoslct.video10sec;
@@ -856,15 +848,7 @@ public class manageexov2 : MonoBehaviour {
 			{
 				showdebug("Reload Image " + exoslct.img + " exist");
 			}
-			if (File.Exists(Application.persistentDataPath + "/img" + exoslct.img))
-			{
-				byte[] bytes = File.ReadAllBytes(Application.persistentDataPath + "/img" + exoslct.img);
-				Texture2D textureload = new Texture2D(1,1);
-				textureload.LoadImage(bytes);
-			
-				objexos[val].GetComponent<manageexoentryv2>().imgposition.sprite =  Sprite.Create(textureload,new Rect(0, 0, textureload.width, textureload.height), Vector2.zero);
-				bimgloaded[val] = true;
-			}
+			showimage(val,exoslct.img);
 		}
 	}
 
@@ -887,6 +871,20 @@ public class manageexov2 : MonoBehaviour {
 		tmpload.text = "100 %";
 		yield return new WaitForSeconds (0.5f);
 		objblock.SetActive(false);
+	}
+
+	// the exercise's image on its card, once the file is there
+	void showimage(int val,string img)
+	{
+		if (File.Exists(Application.persistentDataPath + "/img" + img))
+		{
+			byte[] bytes = File.ReadAllBytes(Application.persistentDataPath + "/img" + img);
+			Texture2D textureload = new Texture2D(1,1);
+			textureload.LoadImage(bytes);
+
+			objexos[val].GetComponent<manageexoentryv2>().imgposition.sprite =  Sprite.Create(textureload,new Rect(0, 0, textureload.width, textureload.height), Vector2.zero);
+			bimgloaded[val] = true;
+		}
 	}
 
 	void saveimg(Texture2D texture,string filename)
