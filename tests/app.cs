@@ -106,6 +106,9 @@ public abstract class app : IDisposable
         return email;
     }
 
+    // the header of a 40x30 PNG, all that a picture needs here
+    protected static readonly byte[] png40x30 = { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A, 0, 0, 0, 13, 0x49, 0x48, 0x44, 0x52, 0, 0, 0, 40, 0, 0, 0, 30, 8, 0, 0, 0, 0 };
+
     // a history entry of a finished session, n days ago
     protected static void history(int n, int id, int daysago, int seconds)
     {

@@ -33,6 +33,12 @@ public class nutritiontests : app
         run("tap screennutrition clickdonerecipe", "wait 1");
         Assert.True(PlayerPrefs.HasKey("101fitnessnutrisaverecipe" + recipe.title));
         Assert.Equal(get<manageentryrecipe>("entryrecipe(Clone)").coloron, child("entryrecipe(Clone)", "imgdone").GetComponent<Image>().color);
+        var nutri = get<managenutri>("screennutrition");
+        File.WriteAllBytes(Path.Combine(data, "img" + catalogue.listrecipes[5].image), png40x30);
+        nutri.clickshowreset(4);
+        nutri.clickshowreset(5);
+        run("wait 1");
+        Assert.Equal(40, nutri.imgrecipe.sprite.texture.width);
     }
 
     [Fact]
@@ -64,6 +70,7 @@ public class nutritiontests : app
         run("tap menumanager changetab 1", "wait 1", "tap screencalorie gosearch apple", "wait 1");
         Assert.Equal(new[] { "Apple", "Pineapple" }, entries("entrycalorie(Clone)", "tmpname"));
         Assert.Equal("52 kcal", text(find("entrycalorie(Clone)"), "tmpcal"));
+        get<managesearchcalorie>("screencalorie").gosearch("apple");
         run("tap screencalorie gosearch zzzz", "wait 1");
         Assert.Equal(new[] { term("nutrition/empty") }, entries("entrycalorie(Clone)", "tmpname"));
         Engine.baseurl = "http://127.0.0.1:" + server.freeport();

@@ -120,7 +120,7 @@ public class settingstests : app
     {
         guest();
         string file = Path.Combine(data, "picture.png");
-        File.WriteAllBytes(file, new byte[] { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A, 0, 0, 0, 13, 0x49, 0x48, 0x44, 0x52, 0, 0, 0, 40, 0, 0, 0, 30, 8, 0, 0, 0, 0 });
+        File.WriteAllBytes(file, png40x30);
         run("tap menumanager changetab 2", "wait 1", "tap screensettings gotab 2", "wait 1", "tap screenpicture gotakepicturecamera");
         Assert.False(File.Exists(Path.Combine(data, "pictureprofile")));
         Engine.picture = file;

@@ -130,6 +130,7 @@ namespace UnityEngine
         internal bool awoken, started;
 
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.start(this, routine); }
+        public void StopAllCoroutines() { foreach (var r in Engine.routines.Where(r => r.owner == this).ToList()) { r.done = true; Engine.routines.Remove(r); } }
     }
 
     public class YieldInstruction { }

@@ -38,6 +38,7 @@ public class managesearchcalorie : MonoBehaviour
 
     public void gosearch(string str)
     {
+        StopAllCoroutines();
         GameObject[] objs = GameObject.FindGameObjectsWithTag("calorielist");
 
         foreach (GameObject obj in objs)

@@ -135,7 +135,7 @@ public class managenutri : MonoBehaviour {
         {
             Debug.Log("Image " + urlimg + " exist");
         }
-        if (!File.Exists(Application.persistentDataPath + "/img" + urlimg))
+        if (!File.Exists(Application.persistentDataPath + "/img" + urlimg) || GameObject.Find("listsport").GetComponent<listexo>().listrecipes[recipeid].image != urlimg)
         {
             yield break;
         }
