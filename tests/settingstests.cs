@@ -54,6 +54,12 @@ public class settingstests : app
             run("wait 5");
             Assert.Equal(on * 12, UTNotifications.Manager.Instance.scheduled.Count);
         }
+        at = DateTime.Now.AddMinutes(-1);
+        run("tap menumanager changetab 2", "wait 1", "tap screensettings gotab 1", "wait 1", "type InputFieldhours " + at.Hour,
+            "type InputFieldminutes " + at.Minute, "tap screenappsettings clicksave");
+        restart();
+        run("wait 5");
+        Assert.InRange(UTNotifications.Manager.Instance.scheduled[1].seconds, 86280, 86340);
     }
 
     [Fact]
@@ -66,7 +72,7 @@ public class settingstests : app
         Assert.Equal("0 / 30", text("tmpcurachievment"));
         run("tap screensettings clicklevel", "wait 1");
         Assert.Equal(get<highlightcurrentlevel>("screenlevel").colhighlight, get<Image>("level2").color);
-        run("tap screensettings changeweighttarget 150");
+        run("tap screensettings changeweighttarget ", "tap screensettings changeweighttarget 150");
         Assert.Equal(65f, PlayerPrefs.GetFloat("101fitnessweighttarget"));
         run("tap screensettings changeweighttarget 80", "wait 1");
         Assert.Equal(80f, account(player).weighttarget);

@@ -47,7 +47,7 @@ public class notification : MonoBehaviour {
         }
         if (hours == hoursnow && minutes <= minsnow)
         {
-            sec = 24 * 60 * 60;
+            sec = 24 * 60 * 60 + 60 * (minutes - minsnow);
         }
         else
         {

@@ -268,7 +268,7 @@ public class managesetting : MonoBehaviour {
 
 	public void changeweighttarget(string str)
 	{
-		float fval=float.Parse(str);
+		float fval=float.TryParse(str,out float parsedval)?parsedval:0f;
 		if(fval>35f && fval<150f)
 		{
 			PlayerPrefs.SetFloat("101fitnessweighttarget",fval);
