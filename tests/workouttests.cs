@@ -108,6 +108,7 @@ public class workouttests : app
     public void pause_stops_the_clock_and_a_session_quit_starts_again_from_zero()
     {
         guest();
+        string stretching = catalogue.getsessionbyid(5000).liststrech;
         startsession(5000);
         run("wait 20", "tap Canvassession(Clone) startpause", "wait 1");
         string clock = text("tmptimer");
@@ -124,6 +125,7 @@ public class workouttests : app
         Assert.False(PlayerPrefs.HasKey("101fitnessbackupsessionid"));
         startsession(5000);
         Assert.Equal(0f, exercise(0).timetot);
+        Assert.Equal(stretching, catalogue.getsessionbyid(5000).liststrech);
     }
 
     [Fact]
@@ -207,7 +209,7 @@ public class workouttests : app
         run("toggle entrycreateexo(Clone)[3] on", "tap Canvasmyprogram(Clone) gocreate2", "tap menumanager startsession", "wait 2");
         Assert.Equal("24,25,26,27", PlayerPrefs.GetString("101fitnesscreatemyworkoutexo0"));
         Assert.Equal("Evening", text("tmpsessiontitle"));
-        Assert.Equal(6 + 3 * 4, cards().Count(c => c.name == "exercise(Clone)") - catalogue.getsessionbyid(1000).liststrech.Split(',').Length);
+        Assert.Equal(3 * 4, Engine.walk(false).Count(o => o.name == "bar(Clone)"));
         run("tap Canvassession(Clone) quitsession", "wait 1", "tap screenworkout clickbanner 2", "wait 1", "tap Canvasmyprogram(Clone) gocreate", "wait 1",
             "toggle entrycreateexo(Clone)[5] on", "toggle entrycreateexo(Clone)[6] on", "toggle entrycreateexo(Clone)[7] on", "type InputFieldmyworkout Cardio",
             "tap Canvasmyprogram(Clone) gocreate2", "wait 1", "tap screenworkout clickbanner 2", "wait 1", "tap entrymyworkout(Clone)[0] deleteit", "wait 1");

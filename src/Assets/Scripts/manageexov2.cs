@@ -109,8 +109,8 @@ public class manageexov2 : MonoBehaviour {
 		tmpsessiontitle.text = slct.title;
 
 		string[] posexo = slct.listexo.Split(","[0]);
-		slct.liststrech = addstrech(slct.liststrech);
-		string[] posstrech = slct.liststrech.Split(","[0]);
+		string liststrech = addstrech(slct.liststrech);
+		string[] posstrech = liststrech.Split(","[0]);
 		string[] poswarmup = slct.listecho.Split(","[0]);
 
 
@@ -725,6 +725,7 @@ public class manageexov2 : MonoBehaviour {
 				{
 					saveimg(www.texture,exoslct.img);
 				}
+				www.Dispose();
 			}
 			else 
 			{
@@ -843,6 +844,7 @@ public class manageexov2 : MonoBehaviour {
 				{
 					saveimg(www.texture,exoslct.img);
 				}
+				www.Dispose();
 			}
 			else 
 			{
