@@ -139,6 +139,18 @@ public class starttests : app
     }
 
     [Fact]
+    public void history_kept_on_the_phone_is_sent_once_at_start_with_only_its_session_id_renumbered()
+    {
+        guest();
+        history(0, 5001, 0, 5001);
+        string sent = "5000" + PlayerPrefs.GetString("101fitness_history_0").Substring(4);
+        restart();
+        run("wait 1");
+        Assert.Equal(new[] { sent }, account(player).history);
+        Assert.Equal(sent, PlayerPrefs.GetString("101fitness_history_0"));
+    }
+
+    [Fact]
     public void app_settings_switch_the_language_and_keep_sound_and_reminder_hour()
     {
         guest();

@@ -154,7 +154,7 @@ namespace Facebook.Unity.Example
 
 					int rank = int.Parse (strparts [0]);
 					if (rank > 1000) {
-						string replace = strentry.Replace (strparts [0], (rank - 1).ToString ());
+						string replace = (rank - 1).ToString () + strentry.Substring (strparts [0].Length);
 						PlayerPrefs.SetString ("101fitness_history_" + i.ToString (), replace);
 					}
 
