@@ -130,7 +130,7 @@ namespace UnityEngine
         internal bool awoken, started;
 
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.start(this, routine); }
-        public void StopAllCoroutines() { foreach (var r in Engine.routines.Where(r => r.owner == this).ToList()) { r.done = true; Engine.routines.Remove(r); } }
+        public void StopAllCoroutines() { Engine.dropowner(this); }
     }
 
     public class YieldInstruction { }
@@ -310,7 +310,7 @@ namespace UnityEngine
             roots.Remove(go);
         }
 
-        static void dropowner(Component c) { routines.RemoveAll(r => r.owner == c); }
+        internal static void dropowner(Component c) { routines.RemoveAll(r => r.owner == c); }
 
         static void call(MonoBehaviour b, string message)
         {
